@@ -16,8 +16,6 @@ namespace MellaTix
     public struct ManipulationBlock { public CropBlock crop; public int rotate; public int flip; };
     public struct TintBlock { public bool bEnabled; public int iMethod; public int iScale; };
     public struct VibrancyBlock { public bool bEnabled; public int iIndex; };
-    public struct AssBlock { public bool bEnabled; public bool bAuto; public int iTarget; public int iCeiling; public int iStrength; };
-    public struct ContrastBlock { public bool bEnabled; public int iIndex; };
     public struct SharpenBlock { public bool bEnabled; public int iScale; };
     public struct SkinToneBlock { public bool bEnabled; public int iScale; };
     public struct LightDiffBlock { public bool bEnabled; };

@@ -1,0 +1,64 @@
+using System;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using TemplateSystem;
+using Xunit;
+
+namespace Athena2.Tests
+{
+	public class PresetTests
+	{
+		static TemplateCollection.TemplateData At(TemplateCollection tc, int i)
+		{
+			return (TemplateCollection.TemplateData)tc.m_Templates[i];
+		}
+
+		[Fact]
+		public void AddModifyDeleteAndSaveInTheRegistry()
+		{
+			string reg = @"software\Athena2Tests\" + Guid.NewGuid().ToString("N");
+			TemplateCollection tc = new TemplateCollection(reg, false, 5);
+			Assert.Equal(1, tc.m_Templates.Count);
+
+			using (Ui ui = new Ui())
+			{
+				// Add: "<New>" asks for a name first; an empty name is asked again.
+				ui.On<formNewTemplate>(f => Ui.Click(f, "Add"))
+				  .On<TemplateName>(n => Ui.Click(n, "OK"))
+				  .On<TemplateName>(n => { Ui.Find<TextBox>(n, t => true).Text = "Mine"; Ui.Click(n, "OK"); })
+				  .Answer("OK");
+				Assert.True(tc.Add());
+				Assert.True(ui.Done);
+				Assert.Equal(2, tc.m_Templates.Count);
+				Assert.Equal("Mine", At(tc, 1).Name);
+
+				// Modify: select it, change the red delta, Accept and confirm.
+				ui.On<formNewTemplate>(f =>
+				{
+					Ui.Get<ComboBox>(f, "comboBoxName").SelectedIndex = 2;
+					Ui.Get<NumericUpDown>(f, "numericUpDownDeltaRed").Value = 7;
+					Ui.Click(f, "Accept");
+				}).Answer("OK").On<formNewTemplate>(f => Ui.Click(f, "Exit"));
+				tc.Add();
+				Assert.Equal(7, At(tc, 1).iDeltaRed);
+
+				// Delete the first preset after confirming.
+				ui.On<formNewTemplate>(f =>
+				{
+					Ui.Get<ComboBox>(f, "comboBoxName").SelectedIndex = 1;
+					Ui.Click(f, "Delete");
+				}).Answer("OK");
+				tc.Add();
+				Assert.True(ui.Done);
+			}
+			Assert.Equal(1, tc.m_Templates.Count);
+
+			tc.Dispose();
+			TemplateCollection back = new TemplateCollection(reg, false, 5);
+			Assert.Equal(1, back.m_Templates.Count);
+			Assert.Equal("Mine", At(back, 0).Name);
+			Assert.Equal(7, At(back, 0).iDeltaRed);
+			Registry.CurrentUser.DeleteSubKeyTree(reg);
+		}
+	}
+}

@@ -37,7 +37,7 @@ namespace Athena2.Tests
 		{
 			m_Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(
 				f => f.GetType().FullName.Contains("MessageBox"),
-				f => { Messages.Add(AllText(f)); Click(f, button); }));
+				f => { Messages.Add(MessageText(f)); Click(f, button); }));
 			return this;
 		}
 
@@ -104,6 +104,15 @@ namespace Athena2.Tests
 				if (found != null) return found;
 			}
 			return null;
+		}
+
+		/// <summary>The caption and text of a message box, which Mono keeps in fields of its form.</summary>
+		static string MessageText(Form f)
+		{
+			string s = f.Text;
+			foreach (FieldInfo fi in f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+				if (fi.FieldType == typeof(string)) s += "|" + fi.GetValue(f);
+			return s;
 		}
 
 		public static string AllText(Control c)

@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 
+namespace pdftron
+{
 partial class Module
 {
 	private const uint WM_PAINT = 15u;
@@ -1049,4 +1051,5 @@ partial class Module
 	}
 
 	#endregion
+}
 }

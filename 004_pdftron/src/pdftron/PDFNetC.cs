@@ -213,6 +213,17 @@ public static bool Terminate()
 return true;
 }
 
+/// <summary>
+/// Where the engine finds its resource files; the plain engine here reads none.
+/// </summary>
+public static bool SetResourcesPath(string path)
+{
+    s_ResourcesPath = path;
+    return true;
+}
+
+internal static string s_ResourcesPath;
+
 public static void SetColorManagement([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) 
 {
     Module.auh(enable);

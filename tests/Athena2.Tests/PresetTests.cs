@@ -18,7 +18,7 @@ namespace Athena2.Tests
 		{
 			string reg = @"software\Athena2Tests\" + Guid.NewGuid().ToString("N");
 			TemplateCollection tc = new TemplateCollection(reg, false, 5);
-			Assert.Equal(1, tc.m_Templates.Count);
+			Assert.Single(tc.m_Templates);
 
 			using (Ui ui = new Ui())
 			{
@@ -51,11 +51,11 @@ namespace Athena2.Tests
 				tc.Add();
 				Assert.True(ui.Done);
 			}
-			Assert.Equal(1, tc.m_Templates.Count);
+			Assert.Single(tc.m_Templates);
 
 			tc.Dispose();
 			TemplateCollection back = new TemplateCollection(reg, false, 5);
-			Assert.Equal(1, back.m_Templates.Count);
+			Assert.Single(back.m_Templates);
 			Assert.Equal("Mine", At(back, 0).Name);
 			Assert.Equal(7, At(back, 0).iDeltaRed);
 			Registry.CurrentUser.DeleteSubKeyTree(reg);

@@ -400,7 +400,7 @@ namespace PerfectlyClearProcess
 							// property items do not touch m_Bitmap.
 							Bitmap bm = new Bitmap((Image)m_Bitmap);
 							// replace extension with the default
-							String newJPGPath = Path.GetDirectoryName(newPath)+"\\"+Path.GetFileNameWithoutExtension(newPath)+".jpg";
+							String newJPGPath = Path.GetDirectoryName(newPath)+Path.DirectorySeparatorChar+Path.GetFileNameWithoutExtension(newPath)+".jpg";
 							Trace.WriteLine("Change extension "+newJPGPath);
 							SaveAsJPEG(ref bm, m_iQuality,50,newJPGPath); // save in the default format
 							bm.Dispose();
@@ -416,7 +416,7 @@ namespace PerfectlyClearProcess
 						{
 							Bitmap bm = new Bitmap((Image)m_Bitmap);
 							// replace extension with the default
-							String newJPGPath = Path.GetDirectoryName(newPath)+"\\"+Path.GetFileNameWithoutExtension(newPath)+".jpg";
+							String newJPGPath = Path.GetDirectoryName(newPath)+Path.DirectorySeparatorChar+Path.GetFileNameWithoutExtension(newPath)+".jpg";
 							Trace.WriteLine("Change extension "+newJPGPath);
 							SaveAsJPEG(ref bm, m_iQuality,50,newJPGPath); // save in the default format
 							bm.Dispose();
@@ -432,7 +432,7 @@ namespace PerfectlyClearProcess
 						{
 							Bitmap bm = new Bitmap((Image)m_Bitmap);
 							// replace extension with the default
-							String newJPGPath = Path.GetDirectoryName(newPath)+"\\"+Path.GetFileNameWithoutExtension(newPath)+".jpg";
+							String newJPGPath = Path.GetDirectoryName(newPath)+Path.DirectorySeparatorChar+Path.GetFileNameWithoutExtension(newPath)+".jpg";
 							Trace.WriteLine("Change extension "+newJPGPath);
 							SaveAsJPEG(ref bm, m_iQuality,50,newJPGPath); // save in the default format
 							bm.Dispose();

@@ -28,7 +28,8 @@ namespace Athena2.Tests
 
 		public Ui On<T>(Action<T> act) where T : Form
 		{
-			m_Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f is T, f => act((T)f)));
+			m_Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(
+				f => f is T && (typeof(T) != typeof(Form) || f.GetType().Name == "DialogForm"), f => act((T)f)));
 			return this;
 		}
 

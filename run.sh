@@ -21,7 +21,8 @@ case "${1:-test}" in
     runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
     cd bin
     set +e
-    timeout 1800 xvfb-run -a mono "$runner" Athena2.Tests.dll -noshadow | tee ../obj-test.log
+    # The tests keep their registry and settings in a home of their own.
+    HOME="$(mktemp -d)" timeout 1800 xvfb-run -a mono "$runner" Athena2.Tests.dll -noshadow | tee ../obj-test.log
     rc=${PIPESTATUS[0]}
     set -e
     # One plain closing line: "N passed, N failed".

@@ -10,10 +10,8 @@ using System.Runtime.CompilerServices;
 using Microsoft.Win32;
 
 using ChannelSystem;
-using FolderSystem;
 using TemplateSystem;
 using Table;
-using SizeMonitorSystem;
 using BelmeRia;
 using PerfectlyClearProcess;
 using MellaTix;
@@ -706,11 +704,11 @@ namespace Athena2
 
 			switch (m_LicenseStatus)
 			{
-				case APPLICATIONSTATUS.INVALID:
+				case APPLICATIONSTATUS.APPLICATION_LOCKED:
 					m_License.LicenseStatus();
 					m_bAbort = true;
 					break;
-				case APPLICATIONSTATUS.DEMO:
+				case APPLICATIONSTATUS.APPLICATION_DEMO:
 					if(m_License.DemoDaysLeft < 14)
 					{
 						if(m_License.DemoDaysLeft == 0)
@@ -725,7 +723,7 @@ namespace Athena2
 					}
 					m_bDailyLimit = false;
 					break;
-				case APPLICATIONSTATUS.LIMITEDLIC:
+				case APPLICATIONSTATUS.APPLICATION_LIMITED:
 					if(m_License.LimitedLicenseDaysLeft < 30)
 					{
                         if(m_License.LimitedLicenseDaysLeft == 0)
@@ -899,7 +897,7 @@ namespace Athena2
             Trace.WriteLine(" In OnImageProcessStatusChanged: " + e.iChannel.ToString() + " " + e.Filename + " " + e.Status.ToString());
             lock (this)
             {
-                if (e.Status == ProcessStatus.DONE)
+                if (e.Status == ProcessStatus.IDLE)
                 {
                     SetChannelThumbnail(e.iChannel, (int)COLID.COL_PICTURE, null);
 
@@ -912,7 +910,7 @@ namespace Athena2
                 }
 
                 // if line is available to assigned a new task?
-                if (m_ProcessTask[e.ID].TaskAction(ImageProcessTask2.TASKACTION.GETSTATUS, 0, "", new ChannelCollection.ChannelData(), null) == ProcessStatus.DONE)
+                if (m_ProcessTask[e.ID].TaskAction(ImageProcessTask2.TASKACTION.GETSTATUS, 0, "", new ChannelCollection.ChannelData(), null) == ProcessStatus.IDLE)
                 {
                     ChannelCollection.TaskInfoBlock tib = new ChannelCollection.TaskInfoBlock();
                     if (TaskInfoAction(FormMain.TASKINFOACTION.POP, ref tib, -1))
@@ -1145,7 +1143,7 @@ namespace Athena2
                 return;
 			}
 
-            if (cd.eMonitorMode == ChannelCollection.MONITORMODE.MONITOR_WATCHFOLDER)
+            if (cd.eMonitorMode == ChannelCollection.MONITORMODE.MONITOR_PICTUREFILE)
             {
                 string extension = Path.GetExtension(e.FullPath).ToUpper();
                 if (extension.CompareTo(".JPG") == 0 ||
@@ -1243,7 +1241,7 @@ namespace Athena2
                 System.Diagnostics.Trace.WriteLine("  OnCreated:Found new file: " + e.FullPath + " " + e.ChangeType);
                 Log("  OnCreated:Found new file: " + e.FullPath + " " + e.ChangeType, 2);
                 DebugLog1("  OnCreated:Found new file: " + e.FullPath + " " + e.ChangeType);
-                if (cd.eMonitorMode == ChannelCollection.MONITORMODE.MONITOR_WATCHFOLDER)
+                if (cd.eMonitorMode == ChannelCollection.MONITORMODE.MONITOR_PICTUREFILE)
                 {
                     string extension = Path.GetExtension(e.FullPath).ToUpper();
                     if (extension.CompareTo(".JPG") == 0 ||
@@ -1375,7 +1373,7 @@ namespace Athena2
             // look for an idle line
             for (int iLine = 0; iLine < m_NumLine; iLine++)
             {
-                if (m_ProcessTask[iLine].TaskAction(ImageProcessTask2.TASKACTION.GETSTATUS, 0, "",new ChannelCollection.ChannelData(),null) == ProcessStatus.DONE)
+                if (m_ProcessTask[iLine].TaskAction(ImageProcessTask2.TASKACTION.GETSTATUS, 0, "",new ChannelCollection.ChannelData(),null) == ProcessStatus.IDLE)
                 {
                     // found an idle line
                     ChannelCollection.TaskInfoBlock tib = new ChannelCollection.TaskInfoBlock();
@@ -2142,7 +2140,7 @@ namespace Athena2
 			
 			fileEntries=Directory.GetFiles(RootPath);
 
-			if(cd.eMonitorMode == ChannelCollection.MONITORMODE.MONITOR_WATCHFOLDER)
+			if(cd.eMonitorMode == ChannelCollection.MONITORMODE.MONITOR_PICTUREFILE)
 			{
 				foreach(string i in fileEntries)
 				{
@@ -2978,7 +2976,7 @@ namespace Athena2
 		private void licenseToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			this.m_License.LicenseStatus();
-			if (m_License.AppStatus == APPLICATIONSTATUS.DEMO)
+			if (m_License.AppStatus == APPLICATIONSTATUS.APPLICATION_DEMO)
 			{
 				if(this.m_License.DemoDaysLeft == 0)
 				{

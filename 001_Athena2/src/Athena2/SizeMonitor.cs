@@ -4,7 +4,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using ChannelSystem;
-using ChannelSystem.ChannelCollection;
+using static ChannelSystem.ChannelCollection;
 
 
 namespace Athena2

@@ -1271,7 +1271,7 @@ namespace Athena2
                         Log("OnCreate: Trigger file " + fileShortName + " shows up.",2);
 
                         // extract image path from reported path
-                        string tempstr = e.FullPath.Substring(0, e.FullPath.LastIndexOf('\\'));
+                        string tempstr = Path.GetDirectoryName(e.FullPath);
                         cd.tib.AbsolutePathOfPictures = ResolvePath(tempstr, cd.tib.RelativePathOfPictures);
                         Trace.WriteLine("Image path " + cd.tib.AbsolutePathOfPictures);
                         m_ChannelCol.m_Channels[index] = cd; 
@@ -1314,7 +1314,7 @@ namespace Athena2
                     Trace.WriteLine("OnRename: Trigger file " + fileShortName + " name changed.");
 
                     // extract image path from reported path
-                    string longestr = e.FullPath.Substring(0, e.FullPath.LastIndexOf('\\'));
+                    string longestr = Path.GetDirectoryName(e.FullPath);
                     cd.tib.AbsolutePathOfPictures = ResolvePath(longestr, cd.tib.RelativePathOfPictures);
                     Trace.WriteLine("Image path " + cd.tib.AbsolutePathOfPictures);
                     m_ChannelCol.m_Channels[index] = cd;
@@ -2193,7 +2193,7 @@ namespace Athena2
                         Trace.WriteLine("Trigger file " + triggerFilename + " shows up.");
 
                         // extract image path from reported path
-                        string tempstr = i.Substring(0, i.LastIndexOf('\\'));
+                        string tempstr = Path.GetDirectoryName(i);
                         cd.tib.AbsolutePathOfPictures = ResolvePath(tempstr, cd.tib.RelativePathOfPictures);
                         Trace.WriteLine("Image path " + cd.tib.AbsolutePathOfPictures);
 
@@ -2397,7 +2397,7 @@ namespace Athena2
                     ChannelCollection.ChannelData cd = new ChannelCollection.ChannelData();
                     // custom setting by default
                     // ignore cd.In to pass the path checking
-                    cd.In = pb.source.Substring(0, pb.source.LastIndexOf('\\'));
+                    cd.In = Path.GetDirectoryName(pb.source);
                     System.Diagnostics.Trace.WriteLine("cd.In:" + cd.In);
                     cd.Out = inputCD.Out;
                     cd.Temp = inputCD.Temp;
@@ -2541,7 +2541,7 @@ namespace Athena2
                 string s2 = (string)al[i];
                 if (s2.Equals(".."))
                 {
-                    pos = RetPath.LastIndexOf("\\");
+                    pos = RetPath.LastIndexOfAny(new char[] { '\\', '/' });
                     if (pos > -1)
                     {
                         RetPath = RetPath.Substring(0, pos);
@@ -2552,7 +2552,7 @@ namespace Athena2
                 }
                 else
                 {
-                    RetPath += ("\\" + s2);
+                    RetPath += (Path.DirectorySeparatorChar + s2);
                 }
             }
             return RetPath;
@@ -3205,7 +3205,7 @@ namespace Athena2
                 fsb.eType = ITEMTYPE.ISAFILE;
                 fsb.path = fi.FullName;
                 fsb.size = fi.Length;
-                fsb.dt = di.CreationTime;
+                fsb.dt = fi.CreationTime;
                 List.Add(fsb);
             }
 
@@ -3253,7 +3253,7 @@ namespace Athena2
 
 		private void button_FoldersClicked(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process.Start("Explorer.exe",this.m_InstallPath + "\\Perfectly Clear Folders");
+			System.Diagnostics.Process.Start("Explorer.exe","\"" + this.m_InstallPath + "\\Perfectly Clear Folders\"");
 		}
 	}
 }

@@ -22,7 +22,7 @@ case "${1:-test}" in
     cd bin
     set +e
     # The tests keep their registry and settings in a home of their own.
-    HOME="$(mktemp -d)" timeout 1800 xvfb-run -a mono "$runner" Athena2.Tests.dll -noshadow | tee ../obj-test.log
+    HOME="$(mktemp -d)" timeout -s KILL 1800 xvfb-run -a mono "$runner" Athena2.Tests.dll -noshadow | tee ../obj-test.log
     rc=${PIPESTATUS[0]}
     set -e
     # One plain closing line: "N passed, N failed".

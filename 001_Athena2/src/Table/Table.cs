@@ -674,8 +674,10 @@ namespace Table
                     }
                     
                     // The thumbnail is built at the computed size before being handed to SetImage.
-                    // Its abort callback only traces and returns false.
-                    Image im2 = im.GetThumbnailImage(w,h,new Image.GetThumbnailImageAbort(this.ThumbnailCallback),
+                    // Its abort callback only traces and returns false. It is drawn from a copy:
+                    // under libgdiplus an image that has been drawn cannot be rotated afterwards,
+                    // and the caller goes on to rotate it.
+                    Image im2 = ((Image)im.Clone()).GetThumbnailImage(w,h,new Image.GetThumbnailImageAbort(this.ThumbnailCallback),
                                                      System.IntPtr.Zero);
                     
                     SetImage(r,c,im2);

@@ -18,7 +18,7 @@ namespace Athena2.Tests
 	{
 		public const string RegPath = @"software\Lornetra Imaging Inc\Perfectly Clear LAB 3.5";
 		public readonly string Install = Ui.TempDir();
-		public readonly Ui Ui = new Ui();
+		public Ui Ui;
 		public FormMain Form;
 
 		public MainWindow()
@@ -40,18 +40,45 @@ namespace Athena2.Tests
 		/// </summary>
 		public void Run(Action<MainWindow> script)
 		{
-			Create();
-			Ui.Set(Form, "m_bAbort", false);
 			Exception failure = null;
-			Form.Shown += (s, e) => new Thread(() =>
+			OnThread(() =>
 			{
-				try { script(this); }
-				catch (Exception ex) { failure = ex; }
-				Do(f => f.Close());
-			}).Start();
-			Application.Run(Form);
+				Create();
+				Ui.Set(Form, "m_bAbort", false);
+				Form.Shown += (s, e) => new Thread(() =>
+				{
+					try { script(this); }
+					catch (Exception ex) { failure = ex; }
+					if (!Form.IsDisposed) Do(f => f.Close());
+				}).Start();
+				Application.Run(Form);
+			});
 			if (failure != null)
 				throw new Exception("script failed", failure);
+		}
+
+		/// <summary>Starts the program as Program.Main does.</summary>
+		public void Start()
+		{
+			OnThread(() => Application.Run(Create()));
+		}
+
+		/// <summary>Each window runs on a thread and message loop of its own.</summary>
+		void OnThread(Action body)
+		{
+			Exception failure = null;
+			Thread t = new Thread(() =>
+			{
+				Ui = new Ui();
+				try { body(); }
+				catch (Exception ex) { failure = ex; }
+				Ui.Dispose();
+			});
+			t.SetApartmentState(ApartmentState.STA);
+			t.Start();
+			t.Join();
+			if (failure != null)
+				throw new Exception("window failed", failure);
 		}
 
 		/// <summary>Runs act on the window's thread and waits for it.</summary>
@@ -72,9 +99,10 @@ namespace Athena2.Tests
 			Do(f => Ui.Get<Button>(f, button).PerformClick());
 		}
 
+		/// <summary>Clicks a menu item; a dialog that it opens is driven by Ui steps queued before.</summary>
 		public void Menu(string item)
 		{
-			Form.BeginInvoke(new Action(() => Ui.Get<ToolStripMenuItem>(Form, item).PerformClick()));
+			Do(f => Ui.Get<ToolStripMenuItem>(f, item).PerformClick());
 		}
 
 		public static void WaitFor(Func<bool> condition, string what)
@@ -115,7 +143,6 @@ namespace Athena2.Tests
 
 		public void Dispose()
 		{
-			Ui.Dispose();
 			Directory.SetCurrentDirectory(Path.GetTempPath());
 		}
 

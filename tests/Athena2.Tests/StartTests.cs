@@ -12,7 +12,7 @@ namespace Athena2.Tests
 			MainWindow.ForgetSettings();
 			using (MainWindow w = new MainWindow())
 			{
-				Application.Run(w.Create());
+				w.Start();
 				Assert.True(w.Ui.Done);
 				Assert.True(w.Form.IsDisposed);
 			}

@@ -28,7 +28,7 @@ namespace Athena2.Tests
 
 		public Ui On<T>(Action<T> act) where T : Form
 		{
-			m_Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(
+			lock (m_Steps) m_Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(
 				f => f is T && (typeof(T) != typeof(Form) || f.GetType().Name == "DialogForm"), f => act((T)f)));
 			return this;
 		}
@@ -36,7 +36,7 @@ namespace Athena2.Tests
 		/// <summary>Answers the next message box with the button of that text, keeping its text.</summary>
 		public Ui Answer(string button)
 		{
-			m_Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(
+			lock (m_Steps) m_Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(
 				f => f.GetType().FullName.Contains("MessageBox"),
 				f => { Messages.Add(MessageText(f)); Click(f, button); }));
 			return this;
@@ -46,14 +46,18 @@ namespace Athena2.Tests
 
 		void Tick(object sender, EventArgs e)
 		{
-			if (m_Steps.Count == 0) return;
-			KeyValuePair<Func<Form, bool>, Action<Form>> step = m_Steps.Peek();
+			KeyValuePair<Func<Form, bool>, Action<Form>> step;
+			lock (m_Steps)
+			{
+				if (m_Steps.Count == 0) return;
+				step = m_Steps.Peek();
+			}
 			for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
 			{
 				Form f = Application.OpenForms[i];
 				if (f.Visible && step.Key(f))
 				{
-					m_Steps.Dequeue();
+					lock (m_Steps) m_Steps.Dequeue();
 					// Run after this tick returns, so a dialog that the step opens does not block
 					// the timer.
 					f.BeginInvoke(new Action(() => step.Value(f)));

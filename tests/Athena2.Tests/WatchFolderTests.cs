@@ -54,9 +54,11 @@ namespace Athena2.Tests
 					x.SelectRow(0);
 					x.Click("buttonToggle");
 					Assert.Equal(ChannelCollection.CHANNELSTATUS.RUNNING, x.Status(0).status);
+					// Starting scans the folder again, so the refused picture is processed now.
+					MainWindow.WaitFor(() => Has(cd.Out, "d.jpg") && x.Status(0).pending == 0, "rescan");
 					x.Click("buttonToggle");
 					Assert.Equal(ChannelCollection.CHANNELSTATUS.STOPPED, x.Status(0).status);
-					Assert.Equal("STOPPED", x.Cell(0, FormMain.COLID.COL_STATUS));
+					MainWindow.WaitFor(() => x.Cell(0, FormMain.COLID.COL_STATUS) == "STOPPED", "stopped row");
 				});
 			}
 		}

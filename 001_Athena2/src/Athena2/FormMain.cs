@@ -261,7 +261,7 @@ namespace Athena2
             if (this.labelStatus.InvokeRequired)
             {
                 SetStatusCallback d = new SetStatusCallback(SetStatus);
-                this.Invoke(d, new object[] { text });
+                this.BeginInvoke(d, new object[] { text });
             }
             else
             {
@@ -930,7 +930,7 @@ namespace Athena2
                     {
                         string str1 = "Finished. No more task.";
                         Control ctl = DlgtSetProgress.Target as Control;
-                        ctl.Invoke(DlgtSetProgress, new object[] { str1 });
+                        ctl.BeginInvoke(DlgtSetProgress, new object[] { str1 });
                     }
                 }
             }

@@ -115,7 +115,9 @@ namespace Table
 			if (m_Canvas[r - m_ScrollCurrOffset,c].InvokeRequired)
 			{	
 				SetImageCallback d = new SetImageCallback(SetImage);
-				m_ParentForm.Invoke(d, new object[] { r, c, im });
+				// Posted without waiting: the main window reports a finished job while holding
+				// its own lock, which its UI thread may be waiting for.
+				m_ParentForm.BeginInvoke(d, new object[] { r, c, im });
 			}
 			else
 			{

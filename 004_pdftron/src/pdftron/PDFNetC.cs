@@ -218,11 +218,8 @@ return true;
 /// </summary>
 public static bool SetResourcesPath(string path)
 {
-    s_ResourcesPath = path;
     return true;
 }
-
-internal static string s_ResourcesPath;
 
 public static void SetColorManagement([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) 
 {

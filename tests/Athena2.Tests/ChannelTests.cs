@@ -132,9 +132,11 @@ namespace Athena2.Tests
 				ui.On(AddChannel("One", Dir("in1"), Dir("out1"), Dir("orig1")));
 				cc.Add();
 				ui.On<formNewChannel>(f => Ui.Click(f, "Export..."))
-				  .On<Form>(FileDialog(file, "Save"))
-				  .On<formNewChannel>(f => Ui.Click(f, "Import..."))
-				  .On<Form>(FileDialog(file, "Open"));
+				  .On<Form>(FileDialog(file, "Save"), Listed)
+				  .On<formNewChannel>(f => Ui.Click(f, "Exit"));
+				Assert.Equal(3, cc.Add());
+				ui.On<formNewChannel>(f => Ui.Click(f, "Import..."))
+				  .On<Form>(FileDialog(file, "Open"), Listed);
 				Assert.Equal(1, cc.Add());
 				Assert.True(ui.Done);
 			}
@@ -145,6 +147,15 @@ namespace Athena2.Tests
 				new object[] { b.Name, b.In, b.Out, b.Temp, b.iContrast, b.iMaxSize, b.eMonitorMode });
 			Assert.NotNull(b.tib.MutTriggerFileStatus);
 			Assert.Equal(ChannelCollection.CHANNELSTATUS.STOPPED, ((ChannelCollection.ChannelStatusBlock)cc.m_ChannelStatusList[1]).status);
+		}
+
+		/// <summary>
+		/// Mono's file dialog lists its folder on a thread of its own, which fails when the dialog
+		/// is closed first; it has listed the folder it opens in (never empty here) when it shows items.
+		/// </summary>
+		static bool Listed(Form f)
+		{
+			return Ui.Find<ListView>(f, l => l.Items.Count > 0) != null;
 		}
 
 		/// <summary>Types the file name into Mono's file dialog and presses its button.</summary>

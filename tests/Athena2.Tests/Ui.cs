@@ -26,10 +26,12 @@ namespace Athena2.Tests
 			m_Timer.Start();
 		}
 
-		public Ui On<T>(Action<T> act) where T : Form
+		/// <summary>Acts on the next form of type T once it is ready, if ready is given.</summary>
+		public Ui On<T>(Action<T> act, Func<T, bool> ready = null) where T : Form
 		{
 			lock (m_Steps) m_Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(
-				f => f is T && (typeof(T) != typeof(Form) || f.GetType().Name == "DialogForm"), f => act((T)f)));
+				f => f is T && (typeof(T) != typeof(Form) || f.GetType().Name == "DialogForm") && (ready == null || ready((T)f)),
+				f => act((T)f)));
 			return this;
 		}
 

@@ -31,8 +31,6 @@ namespace Athena2.Tests
 					MainWindow.WaitFor(() => x.Cell(0, FormMain.COLID.COL_PROCESSED) == "2", "table");
 					Assert.Equal(new[] { "RUNNING", "0", "2", "1" }, new[] { x.Cell(0, FormMain.COLID.COL_STATUS),
 						x.Cell(0, FormMain.COLID.COL_PENDING), x.Cell(0, FormMain.COLID.COL_PROCESSED), x.Cell(0, FormMain.COLID.COL_SKIPPED) });
-					// The tree is updated after the table, from another thread.
-					MainWindow.WaitFor(() => x.Tree(0, 1) == "Processed : 2", "tree");
 					Assert.Equal(new[] { "Pending : 0", "Processed : 2", "Skipped : 1" }, new[] { x.Tree(0, 0), x.Tree(0, 1), x.Tree(0, 2) });
 
 					// A picture dropped while the channel runs, within the daily count.

@@ -782,7 +782,7 @@ namespace Athena2
 						try
 						{
 							watcher.Path = ((ChannelCollection.ChannelData)m_ChannelCol.m_Channels[i]).In;
-							watcher.NotifyFilter = NotifyFilters.FileName| NotifyFilters.DirectoryName | NotifyFilters.LastWrite | NotifyFilters.LastAccess;
+							watcher.NotifyFilter = NotifyFilters.FileName| NotifyFilters.DirectoryName | NotifyFilters.LastWrite;
 							watcher.InternalBufferSize = 65536;
 						}
 						catch(Exception exc)
@@ -833,6 +833,19 @@ namespace Athena2
 		   CoreProcess.ReleaseLibrary();
             pdftron.PDFNet.Terminate();
 		   this.m_License.Dispose();
+		}
+
+		// Posted to the window's queue, so the updates of the threads keep their order; once the
+		// window is closed they are dropped.
+		private void PostChannelStatus(int iChannel, ChannelCollection.ChannelStatusBlock csb)
+		{
+			try
+			{
+				BeginInvoke(DlgtSetChannelStatus, iChannel, csb.status, csb.pending, csb.processed, csb.skipped);
+			}
+			catch(InvalidOperationException)
+			{
+			}
 		}
 
 		private void SetChannelStatus(int iChannel, ChannelCollection.CHANNELSTATUS chnStatus, int iPending, int iProcessed, int iSkipped)
@@ -988,7 +1001,7 @@ namespace Athena2
 					csb.status = ChannelCollection.CHANNELSTATUS.RUNNING;
 					ChannelAction(FormMain.CHANNELACTION.SET_STATUS,iChannel,ref cd,ref csb);
 
-                    DlgtSetChannelStatus.BeginInvoke(iChannel, csb.status, csb.pending, csb.processed, csb.skipped, null, null);
+                    PostChannelStatus(iChannel, csb);
 				}
 			}
 			JumpStart();
@@ -1025,7 +1038,7 @@ namespace Athena2
 					csb.status = ChannelCollection.CHANNELSTATUS.STOPPED;
 						
 					ChannelAction(FormMain.CHANNELACTION.SET_STATUS,iChannel,ref cd, ref csb);
-                    DlgtSetChannelStatus.BeginInvoke(iChannel, csb.status, csb.pending, csb.processed, csb.skipped, null, null);
+                    PostChannelStatus(iChannel, csb);
 				}
 			}
 			ChannelCollection.TaskInfoBlock tib = new ChannelCollection.TaskInfoBlock();
@@ -1258,7 +1271,7 @@ namespace Athena2
                         {
                             csb.skipped++;
                             ChannelAction(FormMain.CHANNELACTION.SET_STATUS, index, ref cd, ref csb);
-                            DlgtSetChannelStatus.BeginInvoke(index,csb.status,csb.pending,csb.processed,csb.skipped,null,null);
+                            PostChannelStatus(index, csb);
                         }
                     }
                 }
@@ -1462,7 +1475,7 @@ namespace Athena2
                                         }
                                         csb.folders.Clear();
                                     }
-                                    DlgtSetChannelStatus.BeginInvoke(iChannel, csb.status, csb.pending, csb.processed, csb.skipped, null, null);
+                                    PostChannelStatus(iChannel, csb);
                                 }
 								bRetVal=true;
 								break;
@@ -1571,7 +1584,7 @@ namespace Athena2
                                         }
                                         m_FileStatusList.Add(fsb);
                                         ChannelAction(FormMain.CHANNELACTION.SET_STATUS, iChannel, ref cd, ref csb);
-                                        DlgtSetChannelStatus.BeginInvoke(iChannel, csb.status, csb.pending, csb.processed, csb.skipped, null, null);
+                                        PostChannelStatus(iChannel, csb);
                                     }
                                     JumpStart();
                                     break;
@@ -1662,7 +1675,7 @@ namespace Athena2
 									}
 									m_FileStatusList.Add(fsb);
 									ChannelAction(FormMain.CHANNELACTION.SET_STATUS,iChannel,ref cd, ref csb);
-									DlgtSetChannelStatus.BeginInvoke(iChannel,csb.status,csb.pending,csb.processed,csb.skipped,null,null);
+									PostChannelStatus(iChannel, csb);
 								}
 								JumpStart();
 							}
@@ -2375,7 +2388,7 @@ namespace Athena2
             csb.pending += NumPending;
             csb.skipped += NumSkipped;
             ChannelAction(FormMain.CHANNELACTION.SET_STATUS, iChannel, ref cd, ref csb);
-            DlgtSetChannelStatus.BeginInvoke(iChannel, csb.status, csb.pending, csb.processed, csb.skipped, null, null);
+            PostChannelStatus(iChannel, csb);
         }
 
         private bool ParseControlFile(string cfile, int iChannel)

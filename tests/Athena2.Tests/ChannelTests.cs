@@ -122,31 +122,36 @@ namespace Athena2.Tests
 			Assert.Empty(cc.m_ChannelStatusList);
 		}
 
+		/// <summary>The main window watches and starts the imported channels as it does an added one.</summary>
 		[Fact]
-		public void ExportedChannelsComeBackOnImport()
+		public void ExportedChannelsComeBackOnImportAndStart()
 		{
-			ChannelCollection cc = Open();
-			string file = Path.Combine(m_Root, "channels.chn");
-			using (Ui ui = new Ui())
+			using (MainWindow w = new MainWindow())
 			{
-				ui.On(AddChannel("One", Dir("in1"), Dir("out1"), Dir("orig1")));
-				cc.Add();
-				ui.On<formNewChannel>(f => Ui.Click(f, "Export..."))
-				  .On<Form>(FileDialog(file, "Save"), Listed)
-				  .On<formNewChannel>(f => Ui.Click(f, "Exit"));
-				Assert.Equal(3, cc.Add());
-				ui.On<formNewChannel>(f => Ui.Click(f, "Import..."))
-				  .On<Form>(FileDialog(file, "Open"), Listed);
-				Assert.Equal(1, cc.Add());
-				Assert.True(ui.Done);
+				w.Settings(w.Channel("One", ChannelCollection.MONITORMODE.MONITOR_PICTUREFILE));
+				string file = Path.Combine(w.Install, "channels.chn");
+				w.Run(x =>
+				{
+					w.Ui.On<formNewChannel>(f => Ui.Click(f, "Export..."))
+					    .On<Form>(FileDialog(file, "Save"), Listed)
+					    .On<formNewChannel>(f => Ui.Click(f, "Exit"));
+					x.Menu("channelToolStripMenuItem");
+					w.Ui.On<formNewChannel>(f => Ui.Click(f, "Import..."))
+					    .On<Form>(FileDialog(file, "Open"), Listed);
+					x.Menu("channelToolStripMenuItem");
+					Assert.True(w.Ui.Done);
+					ChannelCollection cc = x.Get<ChannelCollection>("m_ChannelCol");
+					Assert.Equal(2, cc.m_ChannelStatusList.Count);
+					ChannelCollection.ChannelData a = At(cc, 0), b = At(cc, 1);
+					Assert.Equal(new object[] { a.Name, a.In, a.Out, a.Temp, a.iContrast, a.iMaxSize, a.eMonitorMode },
+						new object[] { b.Name, b.In, b.Out, b.Temp, b.iContrast, b.iMaxSize, b.eMonitorMode });
+					Assert.NotNull(b.tib.MutTriggerFileStatus);
+					Assert.Equal(2, x.Get<ArrayList>("m_Watcher").Count);
+					x.Click("buttonStartAll");
+					Assert.Equal(ChannelCollection.CHANNELSTATUS.RUNNING, x.Status(1).status);
+					Assert.Equal("RUNNING", x.Cell(1, FormMain.COLID.COL_STATUS));
+				});
 			}
-			Assert.Equal(2, cc.m_Channels.Count);
-			Assert.Equal(2, cc.m_ChannelStatusList.Count);
-			ChannelCollection.ChannelData a = At(cc, 0), b = At(cc, 1);
-			Assert.Equal(new object[] { a.Name, a.In, a.Out, a.Temp, a.iContrast, a.iMaxSize, a.eMonitorMode },
-				new object[] { b.Name, b.In, b.Out, b.Temp, b.iContrast, b.iMaxSize, b.eMonitorMode });
-			Assert.NotNull(b.tib.MutTriggerFileStatus);
-			Assert.Equal(ChannelCollection.CHANNELSTATUS.STOPPED, ((ChannelCollection.ChannelStatusBlock)cc.m_ChannelStatusList[1]).status);
 		}
 
 		/// <summary>

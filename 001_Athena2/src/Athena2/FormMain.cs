@@ -2893,15 +2893,25 @@ namespace Athena2
 					Ori = new Point((size.Width - m_SummaryTable.GetTotalWidth())/2, m_SummaryTable.m_Origin.Y);
 					m_SummaryTable.MoveTable(Ori);
 					CreateTree();
-					FileSystemWatcher watcher= new FileSystemWatcher();
-					watcher.Path = ((ChannelCollection.ChannelData)m_ChannelCol.m_Channels[m_ChannelCol.m_Channels.Count-1]).In;
-					watcher.NotifyFilter = NotifyFilters.FileName| NotifyFilters.DirectoryName | NotifyFilters.LastWrite;
-					watcher.InternalBufferSize = 65536;
-					watcher.Filter = "*.*";
-					watcher.IncludeSubdirectories = true;
-					watcher.Changed += new FileSystemEventHandler(OnChanged);
-					watcher.Created += new FileSystemEventHandler(OnCreated);
-					m_Watcher.Add(watcher);
+					for (int i = m_Watcher.Count; i < m_ChannelCol.m_Channels.Count; i++)
+					{
+						FileSystemWatcher watcher= new FileSystemWatcher();
+						try
+						{
+							watcher.Path = ((ChannelCollection.ChannelData)m_ChannelCol.m_Channels[i]).In;
+						}
+						catch(Exception exc)
+						{
+							System.Diagnostics.Trace.WriteLine(exc.Message);
+						}
+						watcher.NotifyFilter = NotifyFilters.FileName| NotifyFilters.DirectoryName | NotifyFilters.LastWrite;
+						watcher.InternalBufferSize = 65536;
+						watcher.Filter = "*.*";
+						watcher.IncludeSubdirectories = true;
+						watcher.Changed += new FileSystemEventHandler(OnChanged);
+						watcher.Created += new FileSystemEventHandler(OnCreated);
+						m_Watcher.Add(watcher);
+					}
 					this.buttonToggle.Enabled = false;
 					break;
 				case 1:

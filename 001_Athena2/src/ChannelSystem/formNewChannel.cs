@@ -13,9 +13,9 @@ namespace ChannelSystem
 	/// <summary>
 	/// Adds, changes and deletes channels, and exports or imports the channel file. The channel
 	/// list and the status list are the caller's own, kept in step index by index. The result
-	/// tells the caller what happened: Yes when a channel was added at the end, No when channels
-	/// were changed in place (or imported), Abort when the channel at m_LastIndex was removed, and
-	/// Cancel when nothing changed.
+	/// tells the caller what happened: Yes when channels were added at the end (one, or those
+	/// imported), No when a channel was changed in place, Abort when the channel at m_LastIndex
+	/// was removed, and Cancel when nothing changed.
 	/// </summary>
 	public class formNewChannel : System.Windows.Forms.Form
 	{
@@ -849,7 +849,7 @@ namespace ChannelSystem
 				int iRet = m_ChannelCol.CheckChannel(cd);
 				m_ChannelStatusList.Add(NewStatus((iRet == 0) ? ChannelCollection.CHANNELSTATUS.STOPPED : ChannelCollection.CHANNELSTATUS.LOCKED));
 			}
-			this.DialogResult = DialogResult.No;
+			this.DialogResult = DialogResult.Yes;
 		}
 
 		private static ChannelCollection.ChannelStatusBlock NewStatus(ChannelCollection.CHANNELSTATUS status)

@@ -106,7 +106,7 @@ namespace Athena2.Tests
 			using (MainWindow w = new MainWindow())
 			{
 				w.Settings();
-				string input = w.Folder("new in"), output = w.Folder("new out"), orig = w.Folder("new orig");
+				string input = w.Folder("new in"), output = w.Folder("new out"), orig = w.Folder("new orig"), input2 = w.Folder("new in2");
 				w.Run(x =>
 				{
 					int presets = x.Get<TemplateCollection>("m_TemplateCol").m_Templates.Count;
@@ -129,6 +129,15 @@ namespace Athena2.Tests
 					Assert.Equal("Menu channel", x.Cell(0, FormMain.COLID.COL_NAME));
 					Assert.Equal("Pending : 0", x.Tree(0, 0));
 					Assert.Single(x.Get<System.Collections.ArrayList>("m_Watcher"));
+
+					w.Ui.On<formNewChannel>(f =>
+					{
+						Ui.Get<ComboBox>(f, "comboBoxName").SelectedIndex = 1;
+						Ui.Get<TextBox>(f, "textBoxIn").Text = input2;
+						Ui.Click(f, "Accept");
+					});
+					x.Menu("channelToolStripMenuItem");
+					Assert.Equal(input2, ((FileSystemWatcher)x.Get<System.Collections.ArrayList>("m_Watcher")[0]).Path);
 					x.Click("buttonStartAll");
 					Assert.Equal(ChannelCollection.CHANNELSTATUS.RUNNING, x.Status(0).status);
 					Assert.Equal("RUNNING", x.Cell(0, FormMain.COLID.COL_STATUS));

@@ -2915,6 +2915,7 @@ namespace Athena2
 					this.buttonToggle.Enabled = false;
 					break;
 				case 1:
+					((FileSystemWatcher)m_Watcher[m_ChannelCol.m_LastIndex]).Path = ((ChannelCollection.ChannelData)m_ChannelCol.m_Channels[m_ChannelCol.m_LastIndex]).In;
 					m_Table.Dispose();
 					CreateTable(this.Size.Width,this.Size.Height-m_ControlsHeight);
 					Size size1 = this.Size;

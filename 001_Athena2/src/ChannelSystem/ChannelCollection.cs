@@ -186,7 +186,7 @@ namespace ChannelSystem
 		public int Add()
 		{
 			// Maps the dialog result to a code: Yes gives 0, No gives 1, Abort gives 2, and Cancel
-			// or anything else gives 3. Only Abort copies the dialog's m_LastIndex.
+			// or anything else gives 3. No and Abort copy the dialog's m_LastIndex.
 			int ret = 0;
 			formNewChannel channel = new formNewChannel(m_InstallPath, this, ref m_Channels, m_Templates, m_ChannelStatusList);
 			channel.ShowDialog();
@@ -197,6 +197,7 @@ namespace ChannelSystem
 					break;
 				case DialogResult.No:
 					ret = 1;
+					m_LastIndex = channel.m_LastIndex;
 					break;
 				case DialogResult.Abort:
 					ret = 2;

@@ -51,7 +51,7 @@ namespace MellaTix
 		private bool ReadTintBlock(XmlNodeReader reader, ref TintBlock block)
 		{
 			ParameterIndex iIndex = ParameterIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -90,7 +90,7 @@ namespace MellaTix
 		private bool ReadAssBlock(XmlNodeReader reader, ref AssBlock block)
 		{
 			ParameterIndex iIndex = ParameterIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -137,7 +137,7 @@ namespace MellaTix
 		private bool ReadVibrancyBlock(XmlNodeReader reader, ref VibrancyBlock block)
 		{
 			ParameterIndex iIndex = ParameterIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -172,7 +172,7 @@ namespace MellaTix
 		private bool ReadContrastBlock(XmlNodeReader reader, ref ContrastBlock block)
 		{
 			ParameterIndex iIndex = ParameterIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -207,7 +207,7 @@ namespace MellaTix
 		private bool ReadSharpenBlock(XmlNodeReader reader, ref SharpenBlock block)
 		{
 			ParameterIndex iIndex = ParameterIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -242,7 +242,7 @@ namespace MellaTix
 		private bool ReadSkinToneBlock(XmlNodeReader reader, ref SkinToneBlock block)
 		{
 			ParameterIndex iIndex = ParameterIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -276,7 +276,7 @@ namespace MellaTix
 		private bool ReadLightDiffusionBlock(XmlNodeReader reader, ref LightDiffBlock ldblock)
 		{
 			ParameterIndex iIndex = ParameterIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -308,7 +308,7 @@ namespace MellaTix
 		private bool ReadDCFBlock(XmlNodeReader reader, ref DCFBlock dcfblock)
 		{
 			ParameterIndex iIndex = ParameterIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -344,7 +344,7 @@ namespace MellaTix
 		private bool ReadNoiseRemovalBlock(XmlNodeReader reader, ref NoiseRemovalBlock nrblock)
 		{
 			ParameterIndex iIndex = ParameterIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -387,7 +387,7 @@ namespace MellaTix
 		private bool ReadRedEyeBlock(XmlNodeReader reader, ref RedEyeBlock reblock)
 		{
 			ParameterIndex iIndex = ParameterIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -423,7 +423,7 @@ namespace MellaTix
 		private bool ReadCropBlock(XmlNodeReader reader, ref ManipulationBlock mblock)
 		{
 			ManipulationIndex iIndex = ManipulationIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -466,7 +466,7 @@ namespace MellaTix
 		//--- parameter blocks handler
 		private bool ReadParameterBlock(XmlNodeReader reader, ref ParameterBlock pblock)
 		{
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -499,7 +499,7 @@ namespace MellaTix
 		private bool ReadManipulationBlock(XmlNodeReader reader, ref ManipulationBlock mblock)
 		{
 			ManipulationIndex iIndex = ManipulationIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			while (fReading && reader.Read())
 			{
 				switch (reader.NodeType)
@@ -545,7 +545,7 @@ namespace MellaTix
 		PictureBlock ReadPictureBlock(XmlNodeReader reader)
 		{
 			PictureIndex iIndex = PictureIndex.NONE;
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			PictureBlock block = new PictureBlock();
 			while (fReading && reader.Read())
 			{
@@ -582,7 +582,7 @@ namespace MellaTix
 		//--- top-level picture block list reader
 		public bool ReadPictureList(XmlNodeReader reader, ref ControlFile cfile)
 		{
-			bool fReading = true;
+			bool fReading = !reader.IsEmptyElement;
 			cfile.PictureList = new ArrayList();
 			while (fReading && reader.Read())
 			{

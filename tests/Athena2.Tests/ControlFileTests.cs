@@ -18,13 +18,14 @@ namespace Athena2.Tests
 				"<Autostrength><Enabled>True</Enabled><Auto>False</Auto><Aggressiveness>60</Aggressiveness><Governor>120</Governor><Strength>85</Strength></Autostrength>" +
 				"<Contrast><Enabled>True</Enabled><Index>90</Index></Contrast><DCF><Enabled>True</Enabled><Mode>DCF_VIVID</Mode></DCF>" +
 				"<RedEye><Enabled>True</Enabled><Mode>Auto</Mode></RedEye><NoiseRemoval><Enabled>True</Enabled><Preset>2</Preset><Luma>5</Luma><Chroma>6</Chroma></NoiseRemoval></Parameters></Picture>" +
-				"<Picture><Source>C:\\in\\b.jpg</Source><ApplySettings>False</ApplySettings></Picture>" +
+				"<Picture><Source>C:\\in\\b.jpg</Source><ApplySettings>False</ApplySettings><Parameters/></Picture>" +
+				"<Picture><Source>C:\\in\\c.jpg</Source><Manipulations><Crop/><Rotate>RotateRight</Rotate></Manipulations></Picture>" +
 				"</PictureList></BatchProcess>");
 
 			ControlFile cf = new AthenaControlFile(file).content;
 
 			Assert.Equal("1.2", cf.version);
-			Assert.Equal(2, cf.PictureList.Count);
+			Assert.Equal(3, cf.PictureList.Count);
 			PictureBlock a = (PictureBlock)cf.PictureList[0];
 			Assert.Equal("C:\\in\\a.jpg", a.source);
 			Assert.True(a.bApplySettings);
@@ -42,6 +43,10 @@ namespace Athena2.Tests
 			PictureBlock b = (PictureBlock)cf.PictureList[1];
 			Assert.Equal("C:\\in\\b.jpg", b.source);
 			Assert.False(b.bApplySettings);
+			// Self-closed blocks end where they stand: the next picture and block are read as their own.
+			PictureBlock c = (PictureBlock)cf.PictureList[2];
+			Assert.Equal("C:\\in\\c.jpg", c.source);
+			Assert.Equal(90, c.mani.rotate);
 		}
 	}
 }

@@ -213,7 +213,7 @@ namespace pdftron.PDF
 
 		/// <summary>
 		/// The decoded samples: PDFsharp's filters for Flate and the others, System.Drawing for
-		/// DCT (JPEG), whose pixels come out as R,G,B.
+		/// DCT (JPEG), whose pixels come out as R,G,B. A JPEG that does not decode gives none.
 		/// </summary>
 		byte[] Samples()
 		{
@@ -221,9 +221,12 @@ namespace pdftron.PDF
 			PdfItem filter = m_XObject.Elements.GetValue("/Filter");
 			if (filter != null && filter.ToString().Contains("/DCTDecode"))
 			{
-				using (Bitmap jpeg = new Bitmap(new MemoryStream(m_XObject.Stream.Value)))
+				Bitmap jpeg;
+				int w, h;
+				try { jpeg = new Bitmap(new MemoryStream(m_XObject.Stream.Value)); w = jpeg.Width; h = jpeg.Height; }
+				catch (ArgumentException) { return m_Samples = new byte[0]; }
+				using (jpeg)
 				{
-					int w = jpeg.Width, h = jpeg.Height;
 					BitmapData bd = jpeg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
 					byte[] row = new byte[bd.Stride];
 					m_Samples = new byte[w * h * 3];

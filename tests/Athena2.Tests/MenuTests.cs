@@ -27,33 +27,43 @@ namespace Athena2.Tests
 				w.Settings(a, b);
 				string a1 = Archived(a.Temp, "a1.jpg", 2020), b1 = Archived(b.Temp, "b1.jpg", 2021);
 				string b2 = Archived(b.Temp, "b2.jpg", 2022), a2 = Archived(a.Temp, "a2.jpg", 2024);
+				string job = Path.Combine(b.Temp, "job");
+				Directory.CreateDirectory(job);
+				Archived(job, "j.jpg", 2019);
+				Directory.SetLastWriteTime(job, new DateTime(2019, 1, 1));
 
 				w.Run(x =>
 				{
-					// Channel A gets a limit of 1 MB of its own.
+					// Channel A gets a limit of 1 MB of its own; a limit that is no number is refused.
 					w.Ui.On<SizeMonitor>(d =>
 					{
 						Ui.Get<CheckBox>(d, "checkBoxEnable").Checked = true;
 						Ui.Get<RadioButton>(d, "radioButtonPerChannel").PerformClick();
+						Ui.Get<TextBox>(d, "textBoxLimit").Text = "one";
+						Ui.Click(d, "Use new size");
 						Ui.Get<TextBox>(d, "textBoxLimit").Text = "1";
 						Ui.Click(d, "Use new size");
 						Ui.Click(d, "Accept");
-					});
+					}).Answer("OK");
 					x.Menu("archiveToolStripMenuItem");
 					Assert.True(x.Get<Timer>("timerMain").Enabled);
 					x.Do(f => Ui.Call(f, "timerMain_Tick", f, EventArgs.Empty));
 					Assert.False(File.Exists(a1));
 					Assert.True(File.Exists(a2) && File.Exists(b1) && File.Exists(b2));
 
-					// 1 MB for all channels together.
+					// 1 MB for all channels together; the oldest is an archived folder.
 					w.Ui.On<SizeMonitor>(d =>
 					{
 						Ui.Get<RadioButton>(d, "radioButtonAllChannels").PerformClick();
+						Ui.Get<TextBox>(d, "textBoxLimit").Text = "";
+						Ui.Click(d, "Accept");
 						Ui.Get<TextBox>(d, "textBoxLimit").Text = "1";
 						Ui.Click(d, "Accept");
-					});
+					}).Answer("OK");
 					x.Menu("archiveToolStripMenuItem");
+					Assert.Equal(2, w.Ui.Messages.Count);
 					x.Do(f => Ui.Call(f, "timerMain_Tick", f, EventArgs.Empty));
+					Assert.False(Directory.Exists(job));
 					Assert.False(File.Exists(b1) || File.Exists(b2));
 					Assert.True(File.Exists(a2));
 					x.Click("buttonExit");
@@ -64,6 +74,7 @@ namespace Athena2.Tests
 				w.Run(x =>
 				{
 					Assert.True(x.Get<bool>("m_bSizeMonitorEnabled"));
+					Assert.True(x.Get<Timer>("timerMain").Enabled);
 					Assert.Equal(1, x.Get<int>("m_MaxArchiveSize"));
 					Assert.Equal(FormMain.SIZEMONITORMODE.ALLCHANNEL, x.Get<FormMain.SIZEMONITORMODE>("m_eSizeMonitorMode"));
 					Assert.Equal(1, ((ChannelCollection.ChannelData)x.Get<ChannelCollection>("m_ChannelCol").m_Channels[0]).MaxArchiveSize);
@@ -109,6 +120,19 @@ namespace Athena2.Tests
 				string input = w.Folder("new in"), output = w.Folder("new out"), orig = w.Folder("new orig"), input2 = w.Folder("new in2");
 				w.Run(x =>
 				{
+					// With no channel there is none to give a limit of its own.
+					bool save = true;
+					w.Ui.On<SizeMonitor>(d =>
+					{
+						Ui.Get<CheckBox>(d, "checkBoxEnable").Checked = true;
+						Ui.Get<RadioButton>(d, "radioButtonPerChannel").PerformClick();
+						Ui.Get<TextBox>(d, "textBoxLimit").Text = "5";
+						save = Ui.Get<Button>(d, "buttonSave").Enabled;
+						Ui.Click(d, "Exit");
+					});
+					x.Menu("archiveToolStripMenuItem");
+					Assert.False(save);
+
 					int presets = x.Get<TemplateCollection>("m_TemplateCol").m_Templates.Count;
 					w.Ui.On<formNewTemplate>(f => Ui.Click(f, "Add"))
 					    .On<TemplateName>(n => { Ui.Find<TextBox>(n, t => true).Text = "Menu preset"; Ui.Click(n, "OK"); })

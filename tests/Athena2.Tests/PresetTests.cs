@@ -32,15 +32,22 @@ namespace Athena2.Tests
 				Assert.Equal(2, tc.m_Templates.Count);
 				Assert.Equal("Mine", At(tc, 1).Name);
 
-				// Modify: select it, change the red delta, Accept and confirm.
+				// Modify: select it (stored with the older curve code 2), change the red delta and
+				// the exposure mode, Accept and confirm.
+				TemplateCollection.TemplateData mine = At(tc, 1);
+				mine.iCurve = 2;
+				tc.m_Templates[1] = mine;
 				ui.On<formNewTemplate>(f =>
 				{
 					Ui.Get<ComboBox>(f, "comboBoxName").SelectedIndex = 2;
 					Ui.Get<NumericUpDown>(f, "numericUpDownDeltaRed").Value = 7;
+					Ui.Get<RadioButton>(f, "radioButtonManualExposure").Checked = true;
 					Ui.Click(f, "Accept");
 				}).Answer("OK").On<formNewTemplate>(f => Ui.Click(f, "Exit"));
 				tc.Add();
 				Assert.Equal(7, At(tc, 1).iDeltaRed);
+				Assert.False(At(tc, 1).bASS);
+				Assert.Equal(0, At(tc, 1).iCurve);
 
 				// Delete the first preset after confirming.
 				ui.On<formNewTemplate>(f =>

@@ -37,7 +37,7 @@ namespace Athena2.Tests
 		}
 
 		/// <summary>Runs one file through ProcessObject as ImageProcessTask2 does.</summary>
-		void Process(string file, bool bDelete, ProcessParam p, ManipulationParam m)
+		void Process(string file, bool bDelete, ProcessParam p, ManipulationParam m, bool saved = true)
 		{
 			ProcessLine line = new ProcessLine();
 			ATIOBJECT obj = new ATIOBJECT();
@@ -51,7 +51,7 @@ namespace Athena2.Tests
 				obj.eType = ATIOBJECTTYPE.IMAGE;
 				obj.image = line.ReadImage(file);
 			}
-			Assert.True(line.ProcessObject(obj, file, m_In, m_Out, m_Temp, bDelete, false, false, p, m));
+			Assert.Equal(saved, line.ProcessObject(obj, file, m_In, m_Out, m_Temp, bDelete, false, false, p, m));
 		}
 
 		static ProcessParam Deltas(int r, int g, int b)
@@ -108,6 +108,73 @@ namespace Athena2.Tests
 			Assert.True(File.Exists(Path.Combine(m_Temp, "b.bmp")));
 		}
 
+		[Fact]
+		public void CropOfA32BitPictureStartsAtItsColumn()
+		{
+			string file = Path.Combine(m_In, "c.png");
+			using (Bitmap bm = new Bitmap(8, 4, PixelFormat.Format32bppArgb))
+			{
+				using (Graphics g = Graphics.FromImage(bm))
+				{
+					g.Clear(Color.Red);
+					g.FillRectangle(Brushes.Blue, 4, 0, 4, 4);
+				}
+				bm.Save(file, ImageFormat.Png);
+			}
+			ManipulationParam m = new ManipulationParam();
+			m.iCropx = 4; m.iCropw = 4; m.iCroph = 4;
+			Process(file, false, Deltas(0, 0, 0), m);
+			using (Bitmap result = new Bitmap(Path.Combine(m_Out, "c.png")))
+			{
+				Assert.Equal(4, result.Width);
+				Assert.Equal(Color.Blue.ToArgb(), result.GetPixel(0, 0).ToArgb());
+				Assert.Equal(Color.Blue.ToArgb(), result.GetPixel(3, 3).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void JpegEndingInJpegIsSavedAndAnUnsavedSourceStays()
+		{
+			string jpeg = Picture(Path.Combine(m_In, "e.jpeg"), 8, 8, Color.Gray, ImageFormat.Jpeg);
+			Process(jpeg, true, Deltas(0, 0, 0), new ManipulationParam());
+			Assert.True(File.Exists(Path.Combine(m_Out, "e.jpeg")));
+			Assert.False(File.Exists(jpeg));
+
+			// The output folder is gone, so the PNG cannot be saved: it is not deleted.
+			string png = Picture(Path.Combine(m_In, "f.png"), 8, 8, Color.Gray, ImageFormat.Png);
+			Directory.Delete(m_Out, true);
+			Process(png, true, Deltas(0, 0, 0), new ManipulationParam(), false);
+			Assert.True(File.Exists(png));
+		}
+
+		/// <summary>A JPEG file whose EXIF flash value (tag 37385) is flash.</summary>
+		static string WithFlash(string file, int flash)
+		{
+			MemoryStream plain = new MemoryStream();
+			using (Bitmap bm = new Bitmap(4, 4)) bm.Save(plain, ImageFormat.Jpeg);
+			byte[] jpg = plain.ToArray();
+			// Little-endian TIFF: IFD0 points to an EXIF IFD that holds one SHORT, the flash.
+			byte[] exif = { 0xFF, 0xE1, 0, 52, (byte)'E', (byte)'x', (byte)'i', (byte)'f', 0, 0,
+				0x49, 0x49, 0x2A, 0, 8, 0, 0, 0, 1, 0, 0x69, 0x87, 4, 0, 1, 0, 0, 0, 26, 0, 0, 0, 0, 0, 0, 0,
+				1, 0, 0x09, 0x92, 3, 0, 1, 0, 0, 0, (byte)flash, 0, 0, 0, 0, 0, 0, 0 };
+			MemoryStream ms = new MemoryStream();
+			ms.Write(jpg, 0, 2);
+			ms.Write(exif, 0, exif.Length);
+			ms.Write(jpg, 2, jpg.Length - 2);
+			File.WriteAllBytes(file, ms.ToArray());
+			return file;
+		}
+
+		[Theory]
+		[InlineData(13, true)]   // fired, compulsory, return light not detected
+		[InlineData(16, false)]  // not fired, compulsory off
+		public void FlashIsTakenFromExif(int flash, bool fired)
+		{
+			CoreProcess core = new CoreProcess(new ProcessLine().ReadImage(WithFlash(Path.Combine(m_In, "flash.jpg"), flash)));
+			core.GetMetaData();
+			Assert.Equal(fired, core.m_bFlashFired);
+		}
+
 		static string[] Sorted(string[] files)
 		{
 			for (int i = 0; i < files.Length; i++) files[i] = Path.GetFileName(files[i]);
@@ -115,8 +182,11 @@ namespace Athena2.Tests
 			return files;
 		}
 
-		/// <summary>One page: a line of text and a 4x2 DeviceRGB image whose first row is rgb.</summary>
-		internal static string MakePdf(string file, byte[] rgb)
+		/// <summary>
+		/// One page: a line of text and a 4x2 DeviceRGB image whose first row is rgb, or whose
+		/// stream is jpeg when that is given.
+		/// </summary>
+		internal static string MakePdf(string file, byte[] rgb, byte[] jpeg = null)
 		{
 			PdfDocument doc = new PdfDocument();
 			PdfPage page = doc.AddPage();
@@ -134,7 +204,8 @@ namespace Athena2.Tests
 			image.Elements["/ColorSpace"] = new PdfName("/DeviceRGB");
 			byte[] samples = new byte[24];
 			for (int i = 0; i < 24; i++) samples[i] = rgb[i % 3];
-			image.CreateStream(samples);
+			if (jpeg != null) image.Elements["/Filter"] = new PdfName("/DCTDecode");
+			image.CreateStream(jpeg ?? samples);
 			doc.Internals.AddObject(image);
 			PdfDictionary fonts = new PdfDictionary(doc);
 			fonts.Elements["/F1"] = font.Reference;
@@ -179,6 +250,18 @@ namespace Athena2.Tests
 			Assert.Equal("1:Hello PDF", ReadPdf(Path.Combine(m_Out, "doc.pdf"), out px));
 			Assert.Equal(new byte[] { 220, 110, 10 }, new[] { px[0], px[1], px[2] });
 			Assert.True(File.Exists(Path.Combine(m_Temp, "doc.pdf")));
+		}
+
+		[Fact]
+		public void PdfWithAJpegThatDoesNotDecodeIsSavedUnchanged()
+		{
+			byte[] broken = { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4 };
+			string file = MakePdf(Path.Combine(m_In, "bad.pdf"), new byte[3], broken);
+			Process(file, false, Deltas(10, 10, 10), new ManipulationParam());
+
+			byte[] px;
+			Assert.Equal("1:Hello PDF", ReadPdf(Path.Combine(m_Out, "bad.pdf"), out px));
+			Assert.Equal(broken, px);
 		}
 
 		[Theory]

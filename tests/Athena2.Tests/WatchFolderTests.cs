@@ -62,5 +62,29 @@ namespace Athena2.Tests
 				});
 			}
 		}
+
+		[Fact]
+		public void IdleLinesEachTakeAPictureAndAFailedJobFreesItsLine()
+		{
+			using (MainWindow w = new MainWindow())
+			{
+				ChannelCollection.ChannelData cd = w.Channel("Lines", ChannelCollection.MONITORMODE.MONITOR_PICTUREFILE);
+				w.Settings(cd);
+				// Too narrow for a thumbnail of the row's height, so its job throws.
+				ProcessLineTests.Picture(Path.Combine(cd.In, "narrow.jpg"), 1, 200, Color.Olive, ImageFormat.Jpeg);
+				ProcessLineTests.Picture(Path.Combine(cd.In, "wide.jpg"), 32, 24, Color.Teal, ImageFormat.Jpeg);
+
+				w.Run(x =>
+				{
+					x.Click("buttonStartAll");
+					ImageProcessTask2[] lines = x.Get<ImageProcessTask2[]>("m_ProcessTask");
+					Assert.True(lines.Length < 2 || Ui.Get<string>(lines[1], "_Filename") != null);
+					MainWindow.WaitFor(() => x.Status(0).pending == 0 && Has(cd.Out, "wide.jpg"), "both jobs");
+					Assert.True(Has(cd.In, "narrow.jpg"));
+					foreach (ImageProcessTask2 line in lines)
+						Assert.Equal(ProcessStatus.IDLE, line.TaskAction(ImageProcessTask2.TASKACTION.GETSTATUS, 0, "", cd, null));
+				});
+			}
+		}
 	}
 }

@@ -817,6 +817,9 @@ namespace Athena2
 			Log("LABS started.",0);	
 			Log("Number of Processing Thread(s) = " + m_NumLine.ToString() + ".",0);
 			Log("PDF Processing " + (m_bPDFEnabled? "Enabled." : "Not enabled."),0);
+            // A size monitor saved as enabled runs from the start, as after the Archive dialog.
+            if (this.m_bSizeMonitorEnabled)
+                this.timerMain.Start();
             m_bFormLoaded = true;
 
             if(this.m_bAbort)
@@ -1383,7 +1386,7 @@ namespace Athena2
         {
             bool bAssigned =false;
             System.Diagnostics.Trace.WriteLine("Enter JumpStart");
-            // look for an idle line
+            // look for idle lines; each one takes a task while there are any
             for (int iLine = 0; iLine < m_NumLine; iLine++)
             {
                 if (m_ProcessTask[iLine].TaskAction(ImageProcessTask2.TASKACTION.GETSTATUS, 0, "",new ChannelCollection.ChannelData(),null) == ProcessStatus.IDLE)
@@ -1395,7 +1398,6 @@ namespace Athena2
                         // assign a task to the idle line if there is any
                         m_ProcessTask[iLine].TaskAction(ImageProcessTask2.TASKACTION.STARTPROCESS,tib.Channel,tib.FileName,tib.CData,null);
                         bAssigned = true;
-                        break;
                     }
                     else
                     {
@@ -2590,6 +2592,7 @@ namespace Athena2
 				{
 					f.Attributes = FileAttributes.Archive;
 					Trace.WriteLine(f.Name + ":" + f.Attributes.ToString());
+					f.Delete();
 				}
 			}
 			catch(Exception e)

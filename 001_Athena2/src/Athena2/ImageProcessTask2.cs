@@ -115,9 +115,17 @@ namespace Athena2
 						Trace.WriteLine("Enter EndProcess");
 						// AsyncState holds the ProcessDelegate passed as the last BeginInvoke
 						// argument, and EndInvoke must be called on that same delegate so the
-						// finished call is reaped and any exception from Process is rethrown here.
+						// finished call is reaped; an exception from Process is rethrown here and
+						// logged, and the line still goes on to its next state.
 						ProcessDelegate	dlgProc=(ProcessDelegate)ar.AsyncState;
-						dlgProc.EndInvoke(ar);
+						try
+						{
+							dlgProc.EndInvoke(ar);
+						}
+						catch (System.Exception e)
+						{
+							DlgtLog.Invoke("Process::Exception:"+e.ToString(),0);
+						}
 						ProcessStatus st=_procState;
 						// Only one request is kept while busy; a later one arriving during the
 						// same job replaces it, so at most one queued file runs after the current
@@ -235,6 +243,7 @@ namespace Athena2
 			{
 				_cd			= cd;
 				_Filename = filename;
+				_iChannel = iChannel;
 
 				ProcessDelegate		d = new ProcessDelegate(this.Process);
 				PerfectlyClearProcess.ProcessParam pparam = new PerfectlyClearProcess.ProcessParam ();
@@ -313,8 +322,6 @@ namespace Athena2
 			if (st != _procState)
 			{
 				ProcessEventArgs  evt = new ProcessEventArgs(_id, _procState);
-				// _iChannel is set by Process on the worker thread, so this may still show the
-				// previous job's channel when the event is raised.
 				evt.iChannel = _iChannel;
 				evt.Filename=_Filename;
 				evt.bNormalExit=true;

@@ -104,7 +104,8 @@ namespace Athena2
 		{
 			bool bDirty = false;
 
-			if (this.eSizeMonitorMode == FormMain.SIZEMONITORMODE.PERCHANNEL)
+			// Save needs a selected channel to store the limit in.
+			if (this.eSizeMonitorMode == FormMain.SIZEMONITORMODE.PERCHANNEL && this.comboBoxChannel.SelectedIndex >= 0)
 			{
 				if (!this.textBoxLimit.Text.Equals(this.m_ChannelValue.ToString()))
 					bDirty = true;
@@ -339,9 +340,9 @@ namespace Athena2
 
 		private void buttonAccept_Clicked(object sender, System.EventArgs e)
 		{
-			// Empty or non-numeric text throws FormatException, and values beyond the int range
-			// throw OverflowException.
-			int NewSize = Convert.ToInt32(this.textBoxLimit.Text);
+			// Empty or non-numeric text, and values beyond the int range, give 0 and the message
+			// below.
+			int.TryParse(this.textBoxLimit.Text, out int NewSize);
 
 			// Limit values
 			if (NewSize <= 0)
@@ -418,7 +419,7 @@ namespace Athena2
 
 		private void buttonSave_Clicked(object sender, System.EventArgs e)
 		{
-			int NewSize = Convert.ToInt32(this.textBoxLimit.Text);
+			int.TryParse(this.textBoxLimit.Text, out int NewSize);
 
 			// Limit values
 			if (NewSize <= 0)

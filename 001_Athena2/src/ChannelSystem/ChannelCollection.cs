@@ -1154,9 +1154,21 @@ ExportChannels_v1000(w);
 
 				cd.iPDFOption = r.ReadInt32();
 
-				// Only m_Channels grows here. The matching status entry and the trigger block's
-				// Mutex and list are not created in this method.
+				// As on the registry path, the trigger block gets a fresh Mutex and list, and the
+				// channel a status entry: STOPPED, or LOCKED when its folders fail the check.
+				cd.tib.MutTriggerFileStatus = new Mutex();
+				cd.tib.TriggerFileStatusList = new ArrayList();
 				m_Channels.Add(cd);
+
+				int iRet = CheckChannel(cd);
+
+				ChannelStatusBlock csb;
+				csb.folders = new StringCollection();
+				csb.status = (iRet==0)?CHANNELSTATUS.STOPPED:CHANNELSTATUS.LOCKED;
+				csb.pending = 0;
+				csb.processed = 0;
+				csb.skipped = 0;
+				m_ChannelStatusList.Add(csb);
 			}
 			}
 		}

@@ -829,8 +829,7 @@ namespace ChannelSystem
 		}
 
 		/// <summary>
-		/// ImportChannels only appends to the channel list, so each imported channel gets its
-		/// trigger block here and a status block: STOPPED, or LOCKED when CheckChannel fails.
+		/// ImportChannels appends each channel with its trigger block and status block.
 		/// </summary>
 		private void buttonImport_Clicked(object sender, System.EventArgs e)
 		{
@@ -838,17 +837,7 @@ namespace ChannelSystem
 			dlg.Filter = "Channel files (*.chn)|*.chn|All files (*.*)|*.*";
 			if (dlg.ShowDialog() != DialogResult.OK)
 				return;
-			int first = m_Channels.Count;
 			m_ChannelCol.ImportChannels(dlg.FileName);
-			for (int i = first; i < m_Channels.Count; i++)
-			{
-				ChannelCollection.ChannelData cd = (ChannelCollection.ChannelData)m_Channels[i];
-				cd.tib.MutTriggerFileStatus = new Mutex();
-				cd.tib.TriggerFileStatusList = new ArrayList();
-				m_Channels[i] = cd;
-				int iRet = m_ChannelCol.CheckChannel(cd);
-				m_ChannelStatusList.Add(NewStatus((iRet == 0) ? ChannelCollection.CHANNELSTATUS.STOPPED : ChannelCollection.CHANNELSTATUS.LOCKED));
-			}
 			this.DialogResult = DialogResult.Yes;
 		}
 

@@ -315,12 +315,17 @@ namespace PerfectlyClearProcess
                         case 5:
                         case 7:
                         case 9:
+                        case 13:
+                        case 15:
                         case 25:
                         case 29:
                         case 31:
                         case 65:
                         case 69:
                         case 71:
+                        case 73:
+                        case 77:
+                        case 79:
                         case 89:
                         case 93:
                         case 95:
@@ -380,13 +385,15 @@ namespace PerfectlyClearProcess
 		    pOrig = (byte*)bmOrig.Scan0.ToPointer();
 		    pNew = (byte*)bmNew.Scan0.ToPointer();
 
-		    // The start address is row YOrig times the stride, plus XOrig pixels of 3 bytes each.
-		    pOrg2 = (pOrig + YOrig * bmOrig.Stride) + XOrig * 3;
+		    // The start address is row YOrig times the stride, plus XOrig pixels of the format's
+		    // size: 3 bytes each at 24 bpp, 4 at 32 bpp.
+		    int iPixelBytes = Image.GetPixelFormatSize(BMOrig.PixelFormat) / 8;
+		    pOrg2 = (pOrig + YOrig * bmOrig.Stride) + XOrig * iPixelBytes;
 		    int _y;
 		    for (_y = 0; _y < Height; _y++)
 		    {
 		        // Copies one row at a time, because the source and target strides differ.
-		        Memory.MemCopy(pNew, pOrg2, Width * 3);
+		        Memory.MemCopy(pNew, pOrg2, Width * iPixelBytes);
 		        pOrg2 += bmOrig.Stride;
 		        pNew += bmNew.Stride;
 		    }

@@ -207,9 +207,9 @@ namespace PerfectlyClearProcess
 
 		/// <summary>
 		/// Enhances one image or PDF, then saves it under OutDir and deletes or moves the source.
-		/// It returns false only when the object has no type or no payload. Failures in enhancing,
-		/// saving or moving are traced and appended to LogString, and the method still returns
-		/// true.
+		/// It returns false when the object has no type or no payload, or when nothing could be
+		/// saved; the source then stays where it is. Failures in enhancing, saving or moving are
+		/// traced and appended to LogString.
 		/// </summary>
 		public unsafe bool ProcessObject(ATIOBJECT _obj, String filename, String InDir, String OutDir, String TempDir, bool bDelAfterUse, bool bConttrolFileChannel, bool bWaterMark, ProcessParam pparam, ManipulationParam mparam)
 		{
@@ -371,6 +371,7 @@ namespace PerfectlyClearProcess
 
 				// Save the highest quality
 				// to outdir. Remember to make the dir if not exist yet
+				bool bSaveFailed = false;
 				try
 				{
 					String ext = ".JPG";
@@ -379,10 +380,10 @@ namespace PerfectlyClearProcess
 					// the start.
 					String newPath = m_Filename.Replace(m_InDir, m_OutDir);
 					Trace.WriteLine("newPath:"+newPath);
-					// The extension is upper-cased and matched exactly. .JPEG, .TIFF and .JPG are
-					// told apart, so a .jpeg file matches no branch and is not saved.
+					// The extension is upper-cased and matched exactly; a JPEG may end in .JPG or
+					// .JPEG.
 					String newExt = Path.GetExtension(newPath).ToUpper(); //extension with original filename case
-					if (newExt.CompareTo(ext) == 0)
+					if (newExt.CompareTo(ext) == 0 || newExt.CompareTo(".JPEG") == 0)
 					{
 						// A JPEG is always re-encoded as JPEG at m_iQuality, with the thumbnail
 						// regenerated at quality 50.
@@ -441,12 +442,14 @@ namespace PerfectlyClearProcess
 					else
 					{
 						Trace.WriteLine("Unexpected file extension "+newExt);
+						bSaveFailed = true;
 					}
 				}
 				catch (System.Exception excpt)
 				{
 					Trace.WriteLine(excpt.ToString());
 					LogString += excpt.ToString()+";";
+					bSaveFailed = true;
 				}
 				// End save
 
@@ -467,8 +470,9 @@ namespace PerfectlyClearProcess
 
 				//Flush Memory
 				Trace.WriteLine("Check pt 6");
-				// Under the control file channel the source file stays where it is.
-				if (!m_bControlFileChannel)
+				// Under the control file channel, or when nothing was saved, the source file stays
+				// where it is.
+				if (!m_bControlFileChannel && !bSaveFailed)
 				{
 					if (m_bDelAfterUse)
 					{
@@ -519,6 +523,8 @@ namespace PerfectlyClearProcess
 
 				// End release
 				Trace.WriteLine("Check pt 7");
+				if (bSaveFailed)
+					return false;
 			}// try to find image
 			else if (_obj.eType == ATIOBJECTTYPE.PDF)
 			{
@@ -532,6 +538,7 @@ namespace PerfectlyClearProcess
 				ProcessDoc1(m_PDFDoc);
 				//Save prime...
 				// we don't handle thumbnail channel
+				bool bSaveFailed = false;
 				try
 				{
 					String newPath = m_Filename.Replace(m_InDir, m_OutDir);
@@ -546,11 +553,12 @@ namespace PerfectlyClearProcess
 				{
 					Trace.WriteLine(excpt.ToString());
 					LogString += excpt.ToString()+";";
+					bSaveFailed = true;
 				}
 				// End save
 
-				// Remove flies...
-				if (!m_bControlFileChannel)
+				// Remove flies... unless the result could not be saved
+				if (!m_bControlFileChannel && !bSaveFailed)
 				{
 					if (m_bDelAfterUse)
 					{
@@ -592,6 +600,8 @@ namespace PerfectlyClearProcess
 					}
 				}
 				//End remove...
+				if (bSaveFailed)
+					return false;
 			} // if pdf
 
 
@@ -1379,14 +1389,15 @@ namespace PerfectlyClearProcess
 						if (sz >= 2 && buf[0] == 0xFF && buf[1] == 0xD8)
 						{
 							MemoryStream ms = new MemoryStream(buf, 0, sz);
-							Image imgtmp = Image.FromStream(ms);
+							Image imgtmp = null;
 							try 
 							{// is it marked as custom rendered?
+								imgtmp = Image.FromStream(ms);
 								PropertyItem pit = imgtmp.GetPropertyItem(0xA401);
 								short rendered = BitConverter.ToInt16(pit.Value, 0);
 								// bInd means the JPEG carries the tag. bInd2 means its value is 1,
-								// that is, it is already enhanced. A missing tag throws, which
-								// leaves both false.
+								// that is, it is already enhanced. A missing tag, or a stream that
+								// does not decode, throws, which leaves both false.
 								bInd = true;
 								bInd2 = (rendered == 1);// check to see if it has already been enhanced.
 							}
@@ -1394,7 +1405,8 @@ namespace PerfectlyClearProcess
 							{
 								
 							}
-							imgtmp.Dispose();
+							if (imgtmp != null)
+								imgtmp.Dispose();
 						}
 						// else no change, case 2
 						// source image

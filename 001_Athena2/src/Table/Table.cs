@@ -546,7 +546,8 @@ namespace Table
                 }
             }
 
-            for (ir = 0; ir < m_Rows; ir++)
+            // Row headers exist only when shown, as Realize creates them.
+            for (ir = 0; m_bShowRowHeaders && ir < m_Rows; ir++)
             {
                 m_CallbackRowHeader(ir + m_ScrollCurrOffset,
                                    ref textptr, 
@@ -564,6 +565,13 @@ namespace Table
 
         public void UpdateCellData(int r, int c)
         {
+            // Font, colour and image are set on the thread that created the cells, as SetText
+            // does for the text.
+            if (m_ParentForm.InvokeRequired)
+            {
+                m_ParentForm.Invoke(new Action<int, int>(UpdateCellData), new object[] { r, c });
+                return;
+            }
             // Updates are made only when the data row is on screen. Rows scrolled out of view are
             // ignored and pick up their content on the next UpdateTable.
             if (r - m_ScrollCurrOffset >= 0 &&
@@ -626,6 +634,13 @@ namespace Table
 
         public void UpdateCellText(int r, int c, string s, Font font, Color color)
         {
+            // Font and colour are set on the thread that created the cells, as SetText does for
+            // the text.
+            if (m_ParentForm.InvokeRequired)
+            {
+                m_ParentForm.Invoke(new Action<int, int, string, Font, Color>(UpdateCellText), new object[] { r, c, s, font, color });
+                return;
+            }
             if (r - m_ScrollCurrOffset >= 0 &&
                 r - m_ScrollCurrOffset < m_Rows)
             {
@@ -723,6 +738,9 @@ namespace Table
 
                         case DATATYPE.DT_IMAGE:
                         {
+                            // While the table is hidden no image is placed, as in UpdateTable.
+                            if (!m_bVisible)
+                                break;
                             Image im = null;
 
                             m_CallbackCellImage(r,ic, 
@@ -778,7 +796,7 @@ namespace Table
                     }
                     m_Panels[ir,c].ForeColor = colorptr;
                 }
-                else
+                else if (m_bVisible)
                 {
                     Image im = null;
 

@@ -1666,13 +1666,13 @@ namespace TemplateSystem
 			checkBoxContrast.Checked 		= m_bContrast;
 			trackBarContrast.Value 			= m_iContrast;
 			// Stored curve codes above 1 are mapped onto the two-entry combo: 18 becomes index 1,
-			// and any code other than 2 becomes 0. Orig is changed too, so the mapping alone does
-			// not enable Accept.
+			// and any other code, 2 among them, becomes 0. Orig is changed too, so the mapping
+			// alone does not enable Accept.
 			if( m_iCurve > 1 )
 				switch( m_iCurve )
 				{
 					case 2:
-						break;
+						goto default;
 					case 18:
 						m_iCurve 					= 1;
 						m_iCurveOrig			= 1;
@@ -1756,7 +1756,8 @@ namespace TemplateSystem
 			m_iTCC 								= trackBarTCC.Value;	
 			m_iBlackEnhance 			= trackBarBlackEnhance.Value;
 			m_bVF 								= checkBoxVF.Checked;
-			m_bASS 								= checkBoxASS.Checked;
+			// The exposure mode comes from the radio buttons, as in Add.
+			m_bASS 								= radioButtonAutoExposure.Checked;
 			m_iCeiling 					  = trackBarGovernor.Value;	
 			// If no target button is checked, m_iTarget keeps its earlier value.
 			if (radioButtonA.Checked )

@@ -1802,9 +1802,13 @@ namespace Athena2
         {
             if (m_bLogEnabled && iLevel <= m_iDetailLevel)
             {
-                m_StreamLog.Write("{0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
-                m_StreamLog.WriteLine("  :{0}", logMessage);
-                m_StreamLog.Flush();
+                // The watcher, timer and process threads log too; one line is written at a time.
+                lock (m_StreamLog)
+                {
+                    m_StreamLog.Write("{0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
+                    m_StreamLog.WriteLine("  :{0}", logMessage);
+                    m_StreamLog.Flush();
+                }
             }
         }
 
@@ -2010,6 +2014,7 @@ namespace Athena2
 					System.Diagnostics.Trace.WriteLine("Serialize::Unable to write value. " + e.ToString());
 					Log("Serialize::Unable to write value. "+ e.ToString(),1);
 				}
+				rk.Close();
 			}
 			else
 			{
@@ -2097,6 +2102,7 @@ namespace Athena2
                     Log("Serialize::Exception:" + E.ToString(), 1);
                     m_iVersion = 0; // initial version
                 }
+                rk.Close();
 			}
 		}
 
@@ -2913,6 +2919,7 @@ namespace Athena2
 						watcher.IncludeSubdirectories = true;
 						watcher.Changed += new FileSystemEventHandler(OnChanged);
 						watcher.Created += new FileSystemEventHandler(OnCreated);
+						watcher.Renamed += new RenamedEventHandler(OnRenamed);
 						m_Watcher.Add(watcher);
 					}
 					this.buttonToggle.Enabled = false;
@@ -2933,6 +2940,7 @@ namespace Athena2
 					this.buttonToggle.Enabled = false;
 					break;
 				case 2:
+					((FileSystemWatcher)m_Watcher[m_ChannelCol.m_LastIndex]).Dispose();
 					m_Watcher.RemoveAt(m_ChannelCol.m_LastIndex);
 					m_Table.Dispose();
 					CreateTable(this.Size.Width,this.Size.Height-m_ControlsHeight);

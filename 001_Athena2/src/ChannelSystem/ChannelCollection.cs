@@ -460,7 +460,9 @@ namespace ChannelSystem
 					{
 						Trace.WriteLine("Unable to write value." + e.ToString());
 					}
+					rkThis.Close();
 				}
+				rkMain.Close();
 			}
 			else
 			{
@@ -690,6 +692,7 @@ namespace ChannelSystem
 						csb.processed = 0;
 						csb.skipped = 0;
 						m_ChannelStatusList.Add(csb);
+						rkChan.Close();
 					}	//for
 				}	//if 34/35
 				else
@@ -916,6 +919,7 @@ namespace ChannelSystem
 							csb.skipped = 0;
 							m_ChannelStatusList.Add(csb);
 						}
+						rkChan.Close();
 					}	//for
 
 					//add default channels
@@ -932,6 +936,7 @@ namespace ChannelSystem
 					AddChannel_VividDetails31();
 
 				}	//else 34
+				rkMain.Close();
 			}	//if write
 		}	//function
 

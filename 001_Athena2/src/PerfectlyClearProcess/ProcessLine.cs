@@ -309,8 +309,6 @@ namespace PerfectlyClearProcess
 					{
 						Trace.WriteLine("PC recommends "+((Int32 *)pstrength)[0]);
 
-						LornetraMemory.Memory.Free(pstrength);
-
 						Trace.WriteLine("Check pt 3");
 						// Rotation runs before cropping, so the crop rectangle is in the
 						// coordinates of the rotated image.
@@ -357,6 +355,7 @@ namespace PerfectlyClearProcess
 							
 						}
 					}
+					LornetraMemory.Memory.Free(pstrength);
 
 					// Skipped when Process throws. The catch below only logs.
 					coreProcess.Dispose();
@@ -554,6 +553,7 @@ namespace PerfectlyClearProcess
 					Trace.WriteLine(excpt.ToString());
 					LogString += excpt.ToString()+";";
 					bSaveFailed = true;
+					m_PDFDoc.Close();
 				}
 				// End save
 
@@ -690,6 +690,7 @@ namespace PerfectlyClearProcess
 
 				Bitmap bmTN = new Bitmap((Image)bm,iWidthTN,iHeightTN);
 				bmTN.Save(s, m_ImageCodecInfo, tnEncoderParameters);
+				bmTN.Dispose();
 
 
 				// The length is found by scanning for the end marker, because the stream wraps the

@@ -49,6 +49,7 @@ namespace TemplateSystem
 			// instead of a separate one.
 			formNewTemplate Dlg = new formNewTemplate(ref m_Templates);
 			Dlg.ShowDialog();
+			Dlg.Dispose();
 
 			if(Dlg.DialogResult == System.Windows.Forms.DialogResult.OK)
 				return true;
@@ -133,9 +134,9 @@ namespace TemplateSystem
 						SubKey.SetValue("nrdetail", data.iNRDetailOffset);
 						SubKey.SetValue("redeye", ((data.bRedEyeCorrection) ? 1 : 0));
 						SubKey.SetValue("bias", data.iBias);
-						// The bias scale is stored in hundredths with no rounding term. For
-						// example, 0.4f is written as 40 and read back as 40 / 100 = 0.4.
-						SubKey.SetValue("biasscale", (int)(data.fBiasScale * 100));
+						// The bias scale is stored in hundredths; the 0.001 guards the cast as for
+						// the tint. For example, 0.29f is written as 29 and read back as 0.29.
+						SubKey.SetValue("biasscale", (int)(data.fBiasScale * 100 + 0.001));
 					}
 					catch(UnauthorizedAccessException UnauthE)
 					{
@@ -145,7 +146,9 @@ namespace TemplateSystem
 					{
 						Trace.WriteLine("Unable to write value." + e.ToString());
 					}
+					SubKey.Close();
 				}
+				Key.Close();
 			}
 			else
 			{
@@ -349,6 +352,7 @@ namespace TemplateSystem
 								}
 
 								m_Templates.Add(data);
+								SubKey.Close();
 							}
 						}
 						else
@@ -490,6 +494,7 @@ namespace TemplateSystem
 
 									m_Templates.Add(data);
 								}
+								SubKey.Close();
 							}
 						
 							// These run after the loop, so the built-ins follow every kept user
@@ -508,6 +513,7 @@ namespace TemplateSystem
 							AddVividDetails31();
 						}
 					}
+					Key.Close();
 				}
 			}
 		}

@@ -1686,9 +1686,9 @@ namespace TemplateSystem
 			labelContrastValue.Text 		= m_iContrast.ToString();
 			checkBoxBias.Checked    	  = m_bBias;
 			comboBoxBiasMode.SelectedIndex= m_iBias;
-			// Bias scale 0.0..1.0 maps to 0..100 with no rounding term, so a product just below a
-			// whole number loads one step lower. A value above 1.0 throws from Value.
-			trackBarBiasScale.Value       = (int) (m_fBiasScale*100.0f);
+			// Bias scale 0.0..1.0 maps to 0..100; the 0.001 keeps a product just below a whole
+			// number on its step, as for the tint. A value above 1.0 throws from Value.
+			trackBarBiasScale.Value       = (int) (m_fBiasScale*100.0f+0.001f);
 			checkBoxRedEye.Checked 				= m_bRedEyeCorrection;
 			checkBoxNoiseRemoval.Checked  = m_bNoiseRemoval;
 			// The noise strength offset must lie in -30..30 and the detail offset in -5..5, or the

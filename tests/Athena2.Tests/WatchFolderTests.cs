@@ -81,6 +81,7 @@ namespace Athena2.Tests
 					Assert.True(lines.Length < 2 || Ui.Get<string>(lines[1], "_Filename") != null);
 					MainWindow.WaitFor(() => x.Status(0).pending == 0 && Has(cd.Out, "wide.jpg"), "both jobs");
 					Assert.True(Has(cd.In, "narrow.jpg"));
+					Assert.Equal(1, x.Status(0).processed);
 					foreach (ImageProcessTask2 line in lines)
 						Assert.Equal(ProcessStatus.IDLE, line.TaskAction(ImageProcessTask2.TASKACTION.GETSTATUS, 0, "", cd, null));
 				});

@@ -115,15 +115,18 @@ namespace Athena2
 						Trace.WriteLine("Enter EndProcess");
 						// AsyncState holds the ProcessDelegate passed as the last BeginInvoke
 						// argument, and EndInvoke must be called on that same delegate so the
-						// finished call is reaped; an exception from Process is rethrown here and
-						// logged, and the line still goes on to its next state.
+						// finished call is reaped; an exception from Process is rethrown here,
+						// logged and reported as an abnormal exit, and the line still goes on to
+						// its next state.
 						ProcessDelegate	dlgProc=(ProcessDelegate)ar.AsyncState;
+						bool bNormalExit = true;
 						try
 						{
 							dlgProc.EndInvoke(ar);
 						}
 						catch (System.Exception e)
 						{
+							bNormalExit = false;
 							DlgtLog.Invoke("Process::Exception:"+e.ToString(),0);
 						}
 						ProcessStatus st=_procState;
@@ -218,7 +221,7 @@ namespace Athena2
 							ProcessEventArgs  evt = new ProcessEventArgs(_id, _procState);
 							evt.iChannel = _iChannel;
 							evt.Filename=_Filename;	
-							evt.bNormalExit=true;
+							evt.bNormalExit=bNormalExit;
 							// The event is raised on another thread so listeners never run under
 							// this lock; it throws if no listener is attached.
 							ProcessStatusChanged.BeginInvoke(this, evt,null,null);

@@ -5,16 +5,15 @@
  * work of the program runs through the managed classes in stubs/pdftron.
  */
 #include <stdlib.h>
-#include <string.h>
 
 void delete(void *p) { free(p); }
-void *yf(void *doc) { return NULL; }
-void auo(void *node) { }
-unsigned char aup(void *a, void *b) { return a == b; }
+void *PDFDocGetSDFDoc(void *doc) { return NULL; }
+void NTreeNodeNext(void *node) { }
+unsigned char NTreeNodeEqual(void *a, void *b) { return a == b; }
 
 int __crt_dll_initialize(void) { return 1; }
-void aue(void) { }
-void auh(unsigned char enable) { }
+void PDFNetInitialize(void) { }
+void PDFNetSetColorManagement(unsigned char enable) { }
 
 static unsigned short empty_ustring[1];
 unsigned short *UString_c_str(void *str) { return empty_ustring; }
@@ -25,33 +24,6 @@ void UString_reserve(void *str, int size, int grow) { }
 void *StdStringAssign(void *str) { return str; }
 void StdVectorUCResize(void *vector, unsigned int size, unsigned char val) { }
 void StdVectorDoubleResize(void *vector, unsigned int size, double val) { }
-
-double *StdCopyDouble(double *first, double *last, double *dest)
-{
-    memmove(dest, first, (size_t)(last - first) * sizeof(double));
-    return dest + (last - first);
-}
-void StdUninitFillUC(unsigned char *first, unsigned int count, unsigned char *val)
-{
-    while (count--) *first++ = *val;
-}
-void StdUninitFillDouble(double *first, unsigned int count, double *val)
-{
-    while (count--) *first++ = *val;
-}
-void StdUninitFillChar(char *first, unsigned int count, char *val)
-{
-    while (count--) *first++ = *val;
-}
-unsigned char *StdUninitCopyUC(unsigned char *first, unsigned char *last, unsigned char *dest)
-{
-    memmove(dest, first, (size_t)(last - first));
-    return dest + (last - first);
-}
-double *StdUninitCopyDouble(double *first, double *last, double *dest)
-{
-    return StdCopyDouble(first, last, dest);
-}
 
 /* A list sentinel whose next and previous links point at itself. */
 void *StdListPageBuyNode(void *list)
@@ -98,9 +70,7 @@ void PDFRasterizerDestructor(void *p) { }
 void PDFDrawDestructor(void *p) { }
 void PDFViewCtrlErrorCallbackDataDestructor(void *p) { }
 void CurrPageCallbackDataDestructor(void *p) { }
-void mp(void *p) { }
-void mq(void *p) { }
-void yv(void *p) { }
-void sd(void *p) { }
-void tb(void *p) { }
-void vb(void *p) { }
+void PDFViewDestructor(void *p) { }
+void NTreeNodeDestructor(void *p) { }
+void DictMapConstIterDec(void *p) { }
+void DictMapConstIterInc(void *p) { }

@@ -13,9 +13,9 @@ namespace PDFTRON
 		public struct IteratorFDFField { }
 		public struct IteratorField { }
 		public struct IteratorInt { }
+		public struct IteratorNameTree { }
+		public struct IteratorNumberTree { }
 		public struct IteratorPage { }
-		public struct ce { }
-		public struct cf { }
 	}
 
 	namespace FDF
@@ -74,6 +74,7 @@ namespace PDFTRON
 
 namespace std
 {
+	public struct _Scalar_ptr_iterator_tag { }
 	public struct AllocatorChar { }
 	public struct AllocatorDouble { }
 	public struct AllocatorUC { }
@@ -85,29 +86,24 @@ namespace std
 	public struct AutoPtrFDFDoc { }
 	public struct AutoPtrFilter { }
 	public struct AutoPtrFilterRef { }
+	public struct AutoPtrObj { }
 	public struct AutoPtrSDFDoc { }
 	public struct AutoPtrSecurityHandler { }
+	public struct bidirectional_iterator_tag { }
+	public struct DictMap { public struct iterator { } public struct const_iterator { } }
+	public struct DictMapPair { }
+	public struct DictMapVal { public struct _Node { } }
 	public struct ListPage { public struct iterator { } public struct const_iterator { } }
 	public struct ListPageVal { public struct _Node { } }
+	public struct logic_error { }
 	public struct String { }
+	public struct StringBuffer { }
+	public struct Vector { }
 	public struct VectorChar { }
 	public struct VectorDouble { }
 	public struct VectorPtr { }
 	public struct VectorUC { }
 	public struct VectorUS { }
-	public struct _Scalar_ptr_iterator_tag { }
-	public struct aa { }
-	public struct ac { public struct iterator { } public struct const_iterator { } }
-	public struct ak { }
-	public struct at { }
-	public struct av { }
-	public struct bh { }
-	public struct bidirectional_iterator_tag { }
-	public struct bk { }
-	public struct cb { }
-	public struct cg { public struct _Node { } }
-	public struct ci { }
-	public struct logic_error { }
 }
 
 namespace Gdiplus
@@ -117,8 +113,8 @@ namespace Gdiplus
 
 public struct HINSTANCE__ { }
 public struct HWND__ { }
-public struct bw { }
-public struct bz { }
+public struct GCRootSecurityHandler { }
+public struct GCRootStdSecurityHandler { }
 public struct PinnedChars { }
 public struct PinnedBytes { }
 public struct GCRootObject { }

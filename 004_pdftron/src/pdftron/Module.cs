@@ -23,31 +23,31 @@ namespace pdftron
 		public static extern unsafe void* memmove(void* p0, void* p1, uint p2);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe PDFTRON.SDF.Doc* yf(PDFTRON.PDF.PDFDoc* p0);
+		public static extern unsafe PDFTRON.SDF.Doc* PDFDocGetSDFDoc(PDFTRON.PDF.PDFDoc* p0);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void auo(PDFTRON.SDF.NTreeNode* p0);
+		public static extern unsafe void NTreeNodeNext(PDFTRON.SDF.NTreeNode* p0);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static extern unsafe bool aup(PDFTRON.SDF.NTreeNode* p0, PDFTRON.SDF.NTreeNode* p1);
+		public static extern unsafe bool NTreeNodeEqual(PDFTRON.SDF.NTreeNode* p0, PDFTRON.SDF.NTreeNode* p1);
 
 		/// <summary>
 		/// Copies [_First, _Last) to _Ptr and returns the end of the written range; the allocator
 		/// argument plays no part in the copy.
 		/// </summary>
-		public static unsafe sbyte* py(std.av* _Ctor, sbyte* _First, sbyte* _Last, sbyte* _Ptr)
+		public static unsafe sbyte* StdVectorCharUmove(std.VectorChar* _Ctor, sbyte* _First, sbyte* _Last, sbyte* _Ptr)
 		{
 			std._Scalar_ptr_iterator_tag _Tag = new std._Scalar_ptr_iterator_tag();
 
-			return qk(_First, _Last, _Ptr, (std.aa*)_Ctor, _Tag);
+			return StdUninitCopyChar(_First, _Last, _Ptr, (std.AllocatorChar*)_Ctor, _Tag);
 		}
 
 		/// <summary>
 		/// Forward byte copy. Returns _Dest plus the element count, so copying 5 bytes to address D
 		/// returns D+5; an empty range copies nothing and returns _Dest.
 		/// </summary>
-		public static unsafe byte* pz(byte* _First, byte* _Last, byte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe byte* StdCopyUC(byte* _First, byte* _Last, byte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
 		{
 			memmove((void*)_Dest, (void*)_First, (uint)(_Last - _First));
 			byte* ptr2 = _Dest + (int)(_Last - _First);
@@ -58,7 +58,7 @@ namespace pdftron
 		/// Backward copy, where _Dest is the end of the target range. The bytes land in [_Dest-n,
 		/// _Dest) and that start is returned; for n=4 and end E it writes E-4..E-1 and returns E-4.
 		/// </summary>
-		public static unsafe byte* qa(byte* _First, byte* _Last, byte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe byte* StdCopyBackwardUC(byte* _First, byte* _Last, byte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
 		{
 			byte* result = (byte*)memmove((void*)(_Dest - (int)(_Last - _First)), (void*)_First, (uint)(_Last - _First));
 			return result;
@@ -68,7 +68,7 @@ namespace pdftron
 		/// The element count is scaled to bytes, so 3 doubles make 24 bytes. The byte count is cut
 		/// to 32 bits for memmove, so a range must stay under 4 GB.
 		/// </summary>
-		public static unsafe double* qb(double* _First, double* _Last, double* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe double* StdCopyDouble(double* _First, double* _Last, double* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
 		{
 			long diff = (_Last - _First) * 8L;
 			uint num = (uint)diff;
@@ -83,7 +83,7 @@ namespace pdftron
 		/// Backward double copy, where _Dest is the end of the target range. diff/8 turns the byte
 		/// count back into elements, so the start is _Dest minus the element count.
 		/// </summary>
-		public static unsafe double* qc(double* _First, double* _Last, double* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe double* StdCopyBackwardDouble(double* _First, double* _Last, double* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
 		{
 			long diff = (_Last - _First) * 8L;
 			uint num = (uint)diff;
@@ -91,14 +91,14 @@ namespace pdftron
 			return result;
 		}
 
-		public static unsafe sbyte* qd(sbyte* _First, sbyte* _Last, sbyte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe sbyte* StdCopyChar(sbyte* _First, sbyte* _Last, sbyte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
 		{
 			memmove((void*)_Dest, (void*)_First, (uint)(_Last - _First));
 			sbyte* ptr2 = _Dest + (int)(_Last - _First);
 			return ptr2;
 		}
 
-		public static unsafe sbyte* qe(sbyte* _First, sbyte* _Last, sbyte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe sbyte* StdCopyBackwardChar(sbyte* _First, sbyte* _Last, sbyte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
 		{
 			sbyte* result = (sbyte*)memmove((void*)(_Dest - (int)(_Last - _First)), (void*)_First, (uint)(_Last - _First));
 			return result;
@@ -108,7 +108,7 @@ namespace pdftron
 		/// Fills _Count bytes with *_Val. The guard is needed because the do-while runs at least
 		/// once, and a count of zero would otherwise write one element and then wrap the counter.
 		/// </summary>
-		public static unsafe void qf(byte* _First, uint _Count, byte* _Val, std.bh* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe void StdUninitFillUC(byte* _First, uint _Count, byte* _Val, std.AllocatorUC* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
 		{
 			byte* ptr = _First;
 			if (_Count > 0)
@@ -128,7 +128,7 @@ namespace pdftron
 		/// Same fill for doubles. _Val is read on every pass, so it must not point inside the range
 		/// being filled.
 		/// </summary>
-		public static unsafe void qg(double* _First, uint _Count, double* _Val, std.bk* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe void StdUninitFillDouble(double* _First, uint _Count, double* _Val, std.AllocatorDouble* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
 		{
 			double* ptr = _First;
 			if (0 < _Count)
@@ -144,7 +144,7 @@ namespace pdftron
 			}
 		}
 
-		public static unsafe void qh(sbyte* _First, uint _Count, sbyte* _Val, std.aa* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe void StdUninitFillChar(sbyte* _First, uint _Count, sbyte* _Val, std.AllocatorChar* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
 		{
 			sbyte* ptr = _First;
 			if (_Count > 0)
@@ -164,7 +164,7 @@ namespace pdftron
 		/// Uninitialized-copy variant taking an allocator; the copy is a plain memmove and returns
 		/// the end of the destination.
 		/// </summary>
-		public static unsafe byte* qi(byte* _First, byte* _Last, byte* _Dest, std.bh* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe byte* StdUninitCopyUC(byte* _First, byte* _Last, byte* _Dest, std.AllocatorUC* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
 		{
 			uint num = (uint)(_Last - _First);
 			memmove((void*)_Dest, (void*)_First, num);
@@ -172,7 +172,7 @@ namespace pdftron
 			return ptr;
 		}
 
-		public static unsafe double* qj(double* _First, double* _Last, double* _Dest, std.bk* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe double* StdUninitCopyDouble(double* _First, double* _Last, double* _Dest, std.AllocatorDouble* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
 		{
 			long diff = (_Last - _First) * 8L;
 			uint num = (uint)diff;
@@ -181,7 +181,7 @@ namespace pdftron
 			return ptr2;
 		}
 
-		public static unsafe sbyte* qk(sbyte* _First, sbyte* _Last, sbyte* _Dest, std.aa* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe sbyte* StdUninitCopyChar(sbyte* _First, sbyte* _Last, sbyte* _Dest, std.AllocatorChar* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
 		{
 			uint num = (uint)(_Last - _First);
 			memmove((void*)_Dest, (void*)_First, num);
@@ -194,7 +194,7 @@ namespace pdftron
 		/// capacity of 16 or more means the text is on the heap behind the stored pointer; below
 		/// that the characters sit inline in the buffer.
 		/// </summary>
-		public static unsafe sbyte* qm(std.logic_error* __this)
+		public static unsafe sbyte* LogicErrorWhat(std.logic_error* __this)
 		{
 			byte* text = (byte*)__this + 12;
 			if (16u <= (uint)(*(int*)(text + 24)))
@@ -211,9 +211,9 @@ namespace pdftron
 		{
 		}
 
-		public static unsafe PDFTRON.SDF.Doc* qr(PDFTRON.PDF.PDFDoc* p0)
+		public static unsafe PDFTRON.SDF.Doc* GetSDFDoc(PDFTRON.PDF.PDFDoc* p0)
 		{
-			PDFTRON.SDF.Doc* result = yf(p0);
+			PDFTRON.SDF.Doc* result = PDFDocGetSDFDoc(p0);
 			return result;
 		}
 
@@ -228,10 +228,10 @@ namespace pdftron
 
 		/// <summary>
 		/// Each callback below reads the GCHandle stored at byte 44 of the bridge, which is the
-		/// handle set by st. A null target means the managed handler is gone, so the callback does
-		/// nothing or returns a neutral value: false, 0 or null.
+		/// handle set by GCRootSecurityHandlerConstruct. A null target means the managed handler is
+		/// gone, so the callback does nothing or returns a neutral value: false, 0 or null.
 		/// </summary>
-		public static unsafe void rb(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, PDFTRON.SDF.Doc* doc, PDFTRON.SDF.Dict* encrypt_dict, void* custom_data)
+		public static unsafe void SecHdlrInitialize(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, PDFTRON.SDF.Doc* doc, PDFTRON.SDF.Dict* encrypt_dict, void* custom_data)
 		{
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
 			{
@@ -248,7 +248,7 @@ namespace pdftron
 		/// must match.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool rc(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, int p)
+		public static unsafe bool SecHdlrGetPermission(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, int p)
 		{
 			bool result;
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
@@ -262,7 +262,7 @@ namespace pdftron
 			return result;
 		}
 
-		public static unsafe void rd(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr)
+		public static unsafe void SecHdlrAuthorizeFailed(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr)
 		{
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
 			{
@@ -271,7 +271,7 @@ namespace pdftron
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool re(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, int p)
+		public static unsafe bool SecHdlrAuthorize(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, int p)
 		{
 			bool result;
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
@@ -286,7 +286,7 @@ namespace pdftron
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool rf(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, int req_opr)
+		public static unsafe bool SecHdlrGetAuthorizationData(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, int req_opr)
 		{
 			bool result;
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
@@ -303,11 +303,11 @@ namespace pdftron
 		/// <summary>
 		/// Stream encrypt and decrypt hooks are no-ops, so the buffer passes through unchanged.
 		/// </summary>
-		public static unsafe void ri(pdftron.SDF.SecurityHandler.SecHdlrBridge* __unnamed000, std.at* in_out_str_buf, uint obj_num, ushort gen_num)
+		public static unsafe void SecHdlrEncryptStream(pdftron.SDF.SecurityHandler.SecHdlrBridge* __unnamed000, std.StringBuffer* in_out_str_buf, uint obj_num, ushort gen_num)
 		{
 		}
 
-		public static unsafe void rj(pdftron.SDF.SecurityHandler.SecHdlrBridge* __unnamed000, std.at* in_out_str_buf, uint obj_num, ushort gen_num)
+		public static unsafe void SecHdlrDecryptStream(pdftron.SDF.SecurityHandler.SecHdlrBridge* __unnamed000, std.StringBuffer* in_out_str_buf, uint obj_num, ushort gen_num)
 		{
 		}
 
@@ -315,7 +315,7 @@ namespace pdftron
 		/// Hands the native pointer inside the returned managed dictionary to the engine; the
 		/// managed wrapper must outlive its use.
 		/// </summary>
-		public static unsafe PDFTRON.SDF.Dict* rk(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, PDFTRON.SDF.Doc* doc)
+		public static unsafe PDFTRON.SDF.Dict* SecHdlrFillEncryptDict(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, PDFTRON.SDF.Doc* doc)
 		{
 			PDFTRON.SDF.Dict* result;
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
@@ -331,7 +331,7 @@ namespace pdftron
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool rl(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, PDFTRON.SDF.Doc* doc)
+		public static unsafe bool SecHdlrEditSecurityData(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, PDFTRON.SDF.Doc* doc)
 		{
 			bool result;
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
@@ -346,7 +346,7 @@ namespace pdftron
 			return result;
 		}
 
-		public static unsafe int ro(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr)
+		public static unsafe int SecHdlrGetKeyLength(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr)
 		{
 			int result;
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
@@ -360,7 +360,7 @@ namespace pdftron
 			return result;
 		}
 
-		public static unsafe int rp(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr)
+		public static unsafe int SecHdlrGetEncryptionAlgorithmID(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr)
 		{
 			int result;
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
@@ -375,7 +375,7 @@ namespace pdftron
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool rs(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr)
+		public static unsafe bool SecHdlrIsModified(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr)
 		{
 			bool result;
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
@@ -389,7 +389,7 @@ namespace pdftron
 			return result;
 		}
 
-		public static unsafe void rt(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, [MarshalAs(UnmanagedType.U1)] bool is_modified)
+		public static unsafe void SecHdlrSetModified(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, [MarshalAs(UnmanagedType.U1)] bool is_modified)
 		{
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 44))).Target != null)
 			{
@@ -401,7 +401,7 @@ namespace pdftron
 		/// The standard-handler bridge keeps its GCHandle at byte 208, not 44; the two offsets must
 		/// follow each bridge's layout.
 		/// </summary>
-		public static unsafe void rv(pdftron.SDF.StdSecurityHandler.StdSecHdlrBridge* hdlr)
+		public static unsafe void StdSecHdlrAuthorizeFailed(pdftron.SDF.StdSecurityHandler.StdSecHdlrBridge* hdlr)
 		{
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 208))).Target != null)
 			{
@@ -410,7 +410,7 @@ namespace pdftron
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool rw(pdftron.SDF.StdSecurityHandler.StdSecHdlrBridge* hdlr, int req_opr)
+		public static unsafe bool StdSecHdlrGetAuthorizationData(pdftron.SDF.StdSecurityHandler.StdSecHdlrBridge* hdlr, int req_opr)
 		{
 			bool result;
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 208))).Target != null)
@@ -425,7 +425,7 @@ namespace pdftron
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool rx(pdftron.SDF.StdSecurityHandler.StdSecHdlrBridge* hdlr, PDFTRON.SDF.Doc* doc)
+		public static unsafe bool StdSecHdlrEditSecurityData(pdftron.SDF.StdSecurityHandler.StdSecHdlrBridge* hdlr, PDFTRON.SDF.Doc* doc)
 		{
 			bool result;
 			if (GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)hdlr + 208))).Target != null)
@@ -444,7 +444,7 @@ namespace pdftron
 		/// Factory callback. The handler is looked up by name, key length and encryption code in
 		/// the managed singleton, and the native implementation pointer is returned.
 		/// </summary>
-		public static unsafe PDFTRON.SDF.SecurityHandler* rz(sbyte* name, int key_len, int enc_code)
+		public static unsafe PDFTRON.SDF.SecurityHandler* CreateSecurityHandler(sbyte* name, int key_len, int enc_code)
 		{
 			return pdftron.SDF.SecurityManagerSingleton.Instance().GetSecurityHandler(new string(name), key_len, enc_code).mp_imp;
 		}
@@ -454,7 +454,7 @@ namespace pdftron
 		/// or more; capacity is then set back to the inline 15 and length to 0, and the first
 		/// character is set to the terminator.
 		/// </summary>
-		public static unsafe void sa(PDFTRON.SDF.SecurityDescriptor* __this)
+		public static unsafe void SecurityDescriptorDestructor(PDFTRON.SDF.SecurityDescriptor* __this)
 		{
 			int* capacity = (int*)((byte*)__this + 24);
 			if (16u <= (uint)(*capacity))
@@ -470,9 +470,9 @@ namespace pdftron
 		/// Scalar deleting destructor. Bit 0 of __flags asks for the memory to be freed after
 		/// destruction; without it only the members are destroyed.
 		/// </summary>
-		public static unsafe void* sb(PDFTRON.SDF.NameTreeIterator* __this, uint __flags)
+		public static unsafe void* NameTreeIteratorScalarDelete(PDFTRON.SDF.NameTreeIterator* __this, uint __flags)
 		{
-			sc(__this);
+			NameTreeIteratorDestructor(__this);
 			bool flag = (__flags & 1U) > 0U;
 			if (flag)
 			{
@@ -481,14 +481,14 @@ namespace pdftron
 			return (void*)__this;
 		}
 
-		public static unsafe void sc(PDFTRON.SDF.NameTreeIterator* __this)
+		public static unsafe void NameTreeIteratorDestructor(PDFTRON.SDF.NameTreeIterator* __this)
 		{
-			sd((PDFTRON.SDF.NTreeNode*)__this);
+			NTreeNodeDestructor((PDFTRON.SDF.NTreeNode*)__this);
 		}
 
-		public static unsafe void* se(PDFTRON.SDF.NumberTreeIterator* __this, uint __flags)
+		public static unsafe void* NumberTreeIteratorScalarDelete(PDFTRON.SDF.NumberTreeIterator* __this, uint __flags)
 		{
-			sf(__this);
+			NumberTreeIteratorDestructor(__this);
 			bool flag = (__flags & 1U) > 0U;
 			if (flag)
 			{
@@ -497,16 +497,16 @@ namespace pdftron
 			return (void*)__this;
 		}
 
-		public static unsafe void sf(PDFTRON.SDF.NumberTreeIterator* __this)
+		public static unsafe void NumberTreeIteratorDestructor(PDFTRON.SDF.NumberTreeIterator* __this)
 		{
-			sd((PDFTRON.SDF.NTreeNode*)__this);
+			NTreeNodeDestructor((PDFTRON.SDF.NTreeNode*)__this);
 		}
 
 		/// <summary>
 		/// Frees the vector storage and zeroes the first, last and end pointers, so a repeated call
 		/// sees null and frees nothing twice.
 		/// </summary>
-		public static unsafe void si(std.cb* __this)
+		public static unsafe void StdVectorTidy(std.Vector* __this)
 		{
 			uint num = (uint)(*(int*)((byte*)__this + 4));
 			if (num != 0u)
@@ -518,65 +518,66 @@ namespace pdftron
 			*(int*)((byte*)__this + 12) = 0;
 		}
 
-		public static unsafe std.ac.iterator* sj(std.ac.iterator* __this)
+		public static unsafe std.DictMap.iterator* DictMapIterConstruct(std.DictMap.iterator* __this)
 		{
 			*(int*)__this = 0;
 			return __this;
 		}
 
-		public static unsafe std.ci* sk(std.ac.iterator* __this)
+		public static unsafe std.DictMapPair* DictMapIterDereference(std.DictMap.iterator* __this)
 		{
 			// The value field lies 12 bytes into the node the iterator points at.
-			return (std.ci*)(*(int*)__this + 12);
+			return (std.DictMapPair*)(*(int*)__this + 12);
 		}
 
-		public static unsafe std.ac.iterator* sl(std.ac.iterator* __this)
+		public static unsafe std.DictMap.iterator* DictMapIterPrev(std.DictMap.iterator* __this)
 		{
-			tb((std.ac.const_iterator*)__this);
+			DictMapConstIterDec((std.DictMap.const_iterator*)__this);
 			return __this;
 		}
 
-		public unsafe static PDFTRON.SDF.NTreeNode* sn(PDFTRON.Common.ce* __this)
+		public unsafe static PDFTRON.SDF.NTreeNode* IteratorNameTreeNode(PDFTRON.Common.IteratorNameTree* __this)
 		{
 			PDFTRON.SDF.NTreeNode* result = (PDFTRON.SDF.NTreeNode*)__this;
 			return result;
 		}
 
-		public static unsafe PDFTRON.SDF.NameTreeIterator* so(PDFTRON.Common.ce* __this)
+		public static unsafe PDFTRON.SDF.NameTreeIterator* IteratorNameTreeNext(PDFTRON.Common.IteratorNameTree* __this)
 		{
-			auo((PDFTRON.SDF.NTreeNode*)__this);
+			NTreeNodeNext((PDFTRON.SDF.NTreeNode*)__this);
 			return (PDFTRON.SDF.NameTreeIterator*)__this;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool sp(PDFTRON.Common.ce* _Left, PDFTRON.SDF.NameTreeIterator* p0)
+		public static unsafe bool IteratorNameTreeEqual(PDFTRON.Common.IteratorNameTree* _Left, PDFTRON.SDF.NameTreeIterator* p0)
 		{
-			return aup((PDFTRON.SDF.NTreeNode*)_Left, (PDFTRON.SDF.NTreeNode*)p0);
+			return NTreeNodeEqual((PDFTRON.SDF.NTreeNode*)_Left, (PDFTRON.SDF.NTreeNode*)p0);
 		}
 
-		public unsafe static PDFTRON.SDF.NTreeNode* sq(PDFTRON.Common.cf* __this)
+		public unsafe static PDFTRON.SDF.NTreeNode* IteratorNumberTreeNode(PDFTRON.Common.IteratorNumberTree* __this)
 		{
 			PDFTRON.SDF.NTreeNode* result = (PDFTRON.SDF.NTreeNode*)__this;
 			return result;
 		}
 
-		public static unsafe PDFTRON.SDF.NumberTreeIterator* sr(PDFTRON.Common.cf* __this)
+		public static unsafe PDFTRON.SDF.NumberTreeIterator* IteratorNumberTreeNext(PDFTRON.Common.IteratorNumberTree* __this)
 		{
-			auo((PDFTRON.SDF.NTreeNode*)__this);
+			NTreeNodeNext((PDFTRON.SDF.NTreeNode*)__this);
 			return (PDFTRON.SDF.NumberTreeIterator*)__this;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool ss(PDFTRON.Common.cf* _Left, PDFTRON.SDF.NumberTreeIterator* p0)
+		public static unsafe bool IteratorNumberTreeEqual(PDFTRON.Common.IteratorNumberTree* _Left, PDFTRON.SDF.NumberTreeIterator* p0)
 		{
-			return aup((PDFTRON.SDF.NTreeNode*)_Left, (PDFTRON.SDF.NTreeNode*)p0);
+			return NTreeNodeEqual((PDFTRON.SDF.NTreeNode*)_Left, (PDFTRON.SDF.NTreeNode*)p0);
 		}
 
 		/// <summary>
-		/// Allocates a normal, non-pinned GCHandle, which keeps the handler alive until su frees
-		/// it, and stores it as a 32-bit value. This layout assumes a 32-bit process.
+		/// Allocates a normal, non-pinned GCHandle, which keeps the handler alive until
+		/// GCRootSecurityHandlerFree frees it, and stores it as a 32-bit value. This layout assumes
+		/// a 32-bit process.
 		/// </summary>
-		public static unsafe bw* st(bw* __this, pdftron.SDF.SecurityHandler t)
+		public static unsafe GCRootSecurityHandler* GCRootSecurityHandlerConstruct(GCRootSecurityHandler* __this, pdftron.SDF.SecurityHandler t)
 		{
 			GCHandle handle = GCHandle.Alloc(t);
 			*(int*)__this = ((IntPtr)handle).ToInt32();
@@ -587,7 +588,7 @@ namespace pdftron
 		/// Frees the handle and zeroes the slot; the slot must hold a live handle, since freeing
 		/// one twice is invalid.
 		/// </summary>
-		public static unsafe void su(bw* __this)
+		public static unsafe void GCRootSecurityHandlerFree(GCRootSecurityHandler* __this)
 		{
 			GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)__this));
 			handle.Free();
@@ -598,7 +599,7 @@ namespace pdftron
 		/// Assignment reuses the existing handle and only retargets it, so no handle is allocated
 		/// or leaked.
 		/// </summary>
-		public static unsafe bw* sv(bw* __this, bw* r)
+		public static unsafe GCRootSecurityHandler* GCRootSecurityHandlerAssign(GCRootSecurityHandler* __this, GCRootSecurityHandler* r)
 		{
 			pdftron.SDF.SecurityHandler target = (pdftron.SDF.SecurityHandler)GCHandle.FromIntPtr(new IntPtr(*(int*)r)).Target;
 			GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)__this));
@@ -606,21 +607,21 @@ namespace pdftron
 			return __this;
 		}
 
-		public static unsafe bz* sw(bz* __this, pdftron.SDF.StdSecurityHandler t)
+		public static unsafe GCRootStdSecurityHandler* GCRootStdSecurityHandlerConstruct(GCRootStdSecurityHandler* __this, pdftron.SDF.StdSecurityHandler t)
 		{
 			GCHandle handle = GCHandle.Alloc(t);
 			*(int*)__this = ((IntPtr)handle).ToInt32();
 			return __this;
 		}
 
-		public static unsafe void sx(bz* __this)
+		public static unsafe void GCRootStdSecurityHandlerFree(GCRootStdSecurityHandler* __this)
 		{
 			GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)__this));
 			handle.Free();
 			*(int*)__this = 0;
 		}
 
-		public static unsafe bz* sy(bz* __this, bz* r)
+		public static unsafe GCRootStdSecurityHandler* GCRootStdSecurityHandlerAssign(GCRootStdSecurityHandler* __this, GCRootStdSecurityHandler* r)
 		{
 			pdftron.SDF.StdSecurityHandler target = (pdftron.SDF.StdSecurityHandler)GCHandle.FromIntPtr(new IntPtr(*(int*)r)).Target;
 			GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)__this));
@@ -628,13 +629,13 @@ namespace pdftron
 			return __this;
 		}
 
-		public static unsafe std.ak* sz(std.ak* __this, PDFTRON.SDF.Obj* _Ptr)
+		public static unsafe std.AutoPtrObj* AutoPtrObjConstruct(std.AutoPtrObj* __this, PDFTRON.SDF.Obj* _Ptr)
 		{
 			*(int*)__this = (int)_Ptr;
 			return __this;
 		}
 
-		public static unsafe void ta(std.cb* __this)
+		public static unsafe void StdVectorDestructor(std.Vector* __this)
 		{
 			uint num = (uint)(*(int*)((byte*)__this + 4));
 			if (num != 0u)
@@ -646,10 +647,10 @@ namespace pdftron
 			*(int*)((byte*)__this + 12) = 0;
 		}
 
-		public static unsafe void tc(std.ac.iterator* _Where, int _Off)
+		public static unsafe void DictMapIterAdvance(std.DictMap.iterator* _Where, int _Off)
 		{
 			std.bidirectional_iterator_tag tag = new std.bidirectional_iterator_tag();
-			td(_Where, _Off, tag);
+			DictMapIterAdvanceBidirectional(_Where, _Off, tag);
 		}
 
 		/// <summary>
@@ -657,14 +658,14 @@ namespace pdftron
 		/// ones; zero leaves it in place. Each step is one node hop, so the cost grows with the
 		/// distance.
 		/// </summary>
-		public static unsafe void td(std.ac.iterator* _Where, int _Off, std.bidirectional_iterator_tag __unnamed002)
+		public static unsafe void DictMapIterAdvanceBidirectional(std.DictMap.iterator* _Where, int _Off, std.bidirectional_iterator_tag __unnamed002)
 		{
 			if (_Off > 0)
 			{
 				uint num = (uint)_Off;
 				do
 				{
-					vb((std.ac.const_iterator*)_Where);
+					DictMapConstIterInc((std.DictMap.const_iterator*)_Where);
 					num -= 1;
 				}
 				while (num != 0);
@@ -674,14 +675,14 @@ namespace pdftron
 				uint num = (uint)(-_Off);
 				do
 				{
-					tb((std.ac.const_iterator*)_Where);
+					DictMapConstIterDec((std.DictMap.const_iterator*)_Where);
 					num -= 1;
 				}
 				while (num != 0);
 			}
 		}
 
-		public static unsafe int ti(PDFTRON.SDF.Null* __this)
+		public static unsafe int NullGetType(PDFTRON.SDF.Null* __this)
 		{
 			return 0;
 		}
@@ -699,7 +700,7 @@ namespace pdftron
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool tn(PDFTRON.SDF.Null* __this)
+		public static unsafe bool NullIsNull(PDFTRON.SDF.Null* __this)
 		{
 			return true;
 		}
@@ -764,7 +765,7 @@ namespace pdftron
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool ub(PDFTRON.SDF.Container* __this)
+		public static unsafe bool ContainerIsContainer(PDFTRON.SDF.Container* __this)
 		{
 			return true;
 		}
@@ -773,15 +774,15 @@ namespace pdftron
 		/// Recursively frees the subtree. It recurses into the right child at +8, follows the left
 		/// link at +0, and stops at the sentinel, whose flag at byte 21 is nonzero.
 		/// </summary>
-		public static unsafe void uf(std.ac* __this, std.cg._Node* _Rootnode)
+		public static unsafe void DictMapErase(std.DictMap* __this, std.DictMapVal._Node* _Rootnode)
 		{
-			std.cg._Node* ptr = _Rootnode;
+			std.DictMapVal._Node* ptr = _Rootnode;
 			if (*(sbyte*)((byte*)_Rootnode + 21) == 0)
 			{
 				do
 				{
-					uf(__this, (std.cg._Node*)(*(int*)((byte*)ptr + 8)));
-					ptr = (std.cg._Node*)(*(int*)ptr);
+					DictMapErase(__this, (std.DictMapVal._Node*)(*(int*)((byte*)ptr + 8)));
+					ptr = (std.DictMapVal._Node*)(*(int*)ptr);
 					delete((void*)_Rootnode);
 					_Rootnode = ptr;
 				}
@@ -789,7 +790,7 @@ namespace pdftron
 			}
 		}
 
-		public static unsafe int ul(PDFTRON.SDF.Dict* __this)
+		public static unsafe int DictGetType(PDFTRON.SDF.Dict* __this)
 		{
 			return 5;
 		}
@@ -797,7 +798,7 @@ namespace pdftron
 		/// <summary>
 		/// Element count of the dictionary's map, read from byte 16.
 		/// </summary>
-		public static unsafe uint un(PDFTRON.SDF.Dict* __this)
+		public static unsafe uint DictSize(PDFTRON.SDF.Dict* __this)
 		{
 			return (uint)(*(int*)((byte*)__this + 16));
 		}
@@ -805,46 +806,46 @@ namespace pdftron
 		/// <summary>
 		/// Stores the map's header node pointer at byte 12 in r; this serves as the end iterator.
 		/// </summary>
-		public static unsafe std.ac.iterator* up(PDFTRON.SDF.Dict* __this, std.ac.iterator* r)
+		public static unsafe std.DictMap.iterator* DictEnd(PDFTRON.SDF.Dict* __this, std.DictMap.iterator* r)
 		{
 			*(int*)r = *(int*)((byte*)__this + 12);
 			return r;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool uq(PDFTRON.SDF.Dict* __this)
+		public static unsafe bool DictIsDict(PDFTRON.SDF.Dict* __this)
 		{
 			return true;
 		}
 
-		public static unsafe int uu(PDFTRON.SDF.Bool* __this)
+		public static unsafe int BoolGetType(PDFTRON.SDF.Bool* __this)
 		{
 			return 1;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool ux(PDFTRON.SDF.Bool* __this)
+		public static unsafe bool BoolIsBool(PDFTRON.SDF.Bool* __this)
 		{
 			return true;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool uy(PDFTRON.SDF.Bool* __this)
+		public static unsafe bool BoolGetValue(PDFTRON.SDF.Bool* __this)
 		{
 			// The bool payload is the byte at offset 8, and any nonzero value reads as true.
 			return *((byte*)__this + 8) != 0;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool uz(std.ac.const_iterator* _Left, std.ac.const_iterator* _Right)
+		public static unsafe bool DictMapConstIterEqual(std.DictMap.const_iterator* _Left, std.DictMap.const_iterator* _Right)
 		{
 			// Iterators are equal only when they point to the same node.
 			return *(int*)(_Left) == *(int*)_Right;
 		}
 
-		public static unsafe std.ac.iterator* va(std.ac.iterator* __this)
+		public static unsafe std.DictMap.iterator* DictMapIterNext(std.DictMap.iterator* __this)
 		{
-			vb((std.ac.const_iterator*)__this);
+			DictMapConstIterInc((std.DictMap.const_iterator*)__this);
 			return __this;
 		}
 

@@ -35,24 +35,6 @@ namespace pdftron
 		public static extern unsafe void StdVectorDoubleResize(std.VectorDouble* vector, uint _Newsize, double _Val);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe double* StdCopyDouble(double* _First, double* _Last, double* _Dest, std._Scalar_ptr_iterator_tag tag);
-
-		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void StdUninitFillUC(byte* _First, uint _Count, byte* _Val, std.AllocatorUC* al, std._Scalar_ptr_iterator_tag tag);
-
-		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void StdUninitFillDouble(double* _First, uint _Count, double* _Val, std.AllocatorDouble* al, std._Scalar_ptr_iterator_tag tag);
-
-		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void StdUninitFillChar(sbyte* _First, uint _Count, sbyte* _Val, std.AllocatorChar* al, std._Scalar_ptr_iterator_tag tag);
-
-		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe byte* StdUninitCopyUC(byte* _First, byte* _Last, byte* _Dest, std.AllocatorUC* al, std._Scalar_ptr_iterator_tag tag);
-
-		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe double* StdUninitCopyDouble(double* _First, double* _Last, double* _Dest, std.AllocatorDouble* al, std._Scalar_ptr_iterator_tag tag);
-
-		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
 		public static extern unsafe void* StdListPageBuyNode(std.ListPage* list);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
@@ -166,28 +148,22 @@ namespace pdftron
 		public static extern unsafe void CurrPageCallbackDataDestructor(pdftron.PDF.CurrPageCallbackData* data);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void mp(pdftron.PDF.PDFViewCtrlErrorCallbackData* data);
+		public static extern unsafe void PDFViewDestructor(PDFTRON.PDF.PDFView* view);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void mq(pdftron.PDF.CurrPageCallbackData* data);
+		public static extern unsafe void NTreeNodeDestructor(PDFTRON.SDF.NTreeNode* node);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void yv(PDFTRON.PDF.PDFView* view);
+		public static extern unsafe void DictMapConstIterDec(std.DictMap.const_iterator* itr);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void sd(PDFTRON.SDF.NTreeNode* node);
+		public static extern unsafe void DictMapConstIterInc(std.DictMap.const_iterator* itr);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void tb(std.ac.const_iterator* itr);
+		public static extern unsafe void PDFNetInitialize();
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void vb(std.ac.const_iterator* itr);
-
-		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void aue();
-
-		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void auh([MarshalAs(UnmanagedType.U1)] bool enable);
+		public static extern unsafe void PDFNetSetColorManagement([MarshalAs(UnmanagedType.U1)] bool enable);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
 		public static extern unsafe int __crt_dll_initialize();

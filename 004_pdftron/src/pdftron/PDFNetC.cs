@@ -86,7 +86,7 @@ terminated=(Module.s_terminated!=0);
 if (!terminated) {
 pdftron.PDF.PDFViewCtrlErrorCallbackData* bed=this._error_proc_data;
 if (bed != null) {
-Module.mp(bed);
+Module.PDFViewCtrlErrorCallbackDataDestructor(bed);
 Module.delete(bed);
 terminated=(Module.s_terminated!=0);
 }
@@ -95,7 +95,7 @@ terminated=(Module.s_terminated!=0);
 if (!terminated) {
 pdftron.PDF.CurrPageCallbackData* bcd=this._currpage_proc_data;
 if (bcd != null) {
-Module.mq(bcd);
+Module.CurrPageCallbackDataDestructor(bcd);
 Module.delete(bcd);
 }
 }
@@ -106,7 +106,7 @@ Module.delete(bcd);
 if (!terminated && Module.s_terminated==0) {
 PDFTRON.PDF.PDFView* impl=this.mp_imp;
 if (impl != null) {
-Module.yv(impl);
+Module.PDFViewDestructor(impl);
 Module.delete((void*)impl);
 }
 
@@ -195,7 +195,7 @@ static public bool Initialize()
 int res=1;
 try {
     res = Module.__crt_dll_initialize();
-    Module.aue();
+    Module.PDFNetInitialize();
 Module.gi=0;
 }
 catch(System.Exception e) {
@@ -223,7 +223,7 @@ public static bool SetResourcesPath(string path)
 
 public static void SetColorManagement([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) 
 {
-    Module.auh(enable);
+    Module.PDFNetSetColorManagement(enable);
 }
 }
 }

@@ -29,7 +29,7 @@ partial class Module
 			char* wchar_str = (char*)UString_c_str(out_str);
 			for (int i = 0; i != managed_str.Length; ++i)
 			{
-				wchar_str[i] = (char)managed_str[i];
+				wchar_str[i] = managed_str[i];
 			}
 		}
 	}

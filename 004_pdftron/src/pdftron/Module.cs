@@ -13,102 +13,96 @@ namespace pdftron
 		/// allocator, not from managed or CRT memory.
 		/// </summary>
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void delete(void* p0);
+		public static extern unsafe void delete(void* p);
 
 		/// <summary>
 		/// CRT memmove handles overlapping source and destination, which the copy helpers below
 		/// depend on when ranges share a buffer.
 		/// </summary>
 		[DllImport("msvcrt", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void* memmove(void* p0, void* p1, uint p2);
+		public static extern unsafe void* memmove(void* dest, void* src, uint count);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe PDFTRON.SDF.Doc* PDFDocGetSDFDoc(PDFTRON.PDF.PDFDoc* p0);
+		public static extern unsafe PDFTRON.SDF.Doc* PDFDocGetSDFDoc(PDFTRON.PDF.PDFDoc* doc);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
-		public static extern unsafe void NTreeNodeNext(PDFTRON.SDF.NTreeNode* p0);
+		public static extern unsafe void NTreeNodeNext(PDFTRON.SDF.NTreeNode* node);
 
 		[DllImport("PDFNetC", CallingConvention=CallingConvention.Cdecl, CharSet=CharSet.Ansi), SuppressUnmanagedCodeSecurity]
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static extern unsafe bool NTreeNodeEqual(PDFTRON.SDF.NTreeNode* p0, PDFTRON.SDF.NTreeNode* p1);
+		public static extern unsafe bool NTreeNodeEqual(PDFTRON.SDF.NTreeNode* node, PDFTRON.SDF.NTreeNode* other);
 
 		/// <summary>
 		/// Copies [_First, _Last) to _Ptr and returns the end of the written range; the allocator
 		/// argument plays no part in the copy.
 		/// </summary>
-		public static unsafe sbyte* StdVectorCharUmove(std.VectorChar* _Ctor, sbyte* _First, sbyte* _Last, sbyte* _Ptr)
+		public static unsafe sbyte* StdVectorCharUmove(std.VectorChar* vector, sbyte* _First, sbyte* _Last, sbyte* _Ptr)
 		{
 			std._Scalar_ptr_iterator_tag _Tag = new std._Scalar_ptr_iterator_tag();
 
-			return StdUninitCopyChar(_First, _Last, _Ptr, (std.AllocatorChar*)_Ctor, _Tag);
+			return StdUninitCopyChar(_First, _Last, _Ptr, (std.AllocatorChar*)vector, _Tag);
 		}
 
 		/// <summary>
 		/// Forward byte copy. Returns _Dest plus the element count, so copying 5 bytes to address D
 		/// returns D+5; an empty range copies nothing and returns _Dest.
 		/// </summary>
-		public static unsafe byte* StdCopyUC(byte* _First, byte* _Last, byte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe byte* StdCopyUC(byte* _First, byte* _Last, byte* _Dest, std._Scalar_ptr_iterator_tag tag)
 		{
-			memmove((void*)_Dest, (void*)_First, (uint)(_Last - _First));
-			byte* ptr2 = _Dest + (int)(_Last - _First);
-			return ptr2;
+			memmove(_Dest, _First, (uint)(_Last - _First));
+			return _Dest + (_Last - _First);
 		}
 
 		/// <summary>
 		/// Backward copy, where _Dest is the end of the target range. The bytes land in [_Dest-n,
 		/// _Dest) and that start is returned; for n=4 and end E it writes E-4..E-1 and returns E-4.
 		/// </summary>
-		public static unsafe byte* StdCopyBackwardUC(byte* _First, byte* _Last, byte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe byte* StdCopyBackwardUC(byte* _First, byte* _Last, byte* _Dest, std._Scalar_ptr_iterator_tag tag)
 		{
-			byte* result = (byte*)memmove((void*)(_Dest - (int)(_Last - _First)), (void*)_First, (uint)(_Last - _First));
-			return result;
+			return (byte*)memmove(_Dest - (_Last - _First), _First, (uint)(_Last - _First));
 		}
 
 		/// <summary>
 		/// The element count is scaled to bytes, so 3 doubles make 24 bytes. The byte count is cut
 		/// to 32 bits for memmove, so a range must stay under 4 GB.
 		/// </summary>
-		public static unsafe double* StdCopyDouble(double* _First, double* _Last, double* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe double* StdCopyDouble(double* _First, double* _Last, double* _Dest, std._Scalar_ptr_iterator_tag tag)
 		{
 			long diff = (_Last - _First) * 8L;
 			uint num = (uint)diff;
-			memmove((void*)_Dest, (void*)_First, num);
+			memmove(_Dest, _First, num);
 			// Advances by the byte count on a byte pointer; adding num to a double* would move
 			// eight times too far.
-			double* ptr2 = (double*)((byte*)_Dest + num);
-			return ptr2;
+			return (double*)((byte*)_Dest + num);
 		}
 
 		/// <summary>
 		/// Backward double copy, where _Dest is the end of the target range. diff/8 turns the byte
 		/// count back into elements, so the start is _Dest minus the element count.
 		/// </summary>
-		public static unsafe double* StdCopyBackwardDouble(double* _First, double* _Last, double* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe double* StdCopyBackwardDouble(double* _First, double* _Last, double* _Dest, std._Scalar_ptr_iterator_tag tag)
 		{
 			long diff = (_Last - _First) * 8L;
 			uint num = (uint)diff;
-			double* result = (double*)memmove((void*)(_Dest - (int)(diff / 8L)), (void*)_First, num);
-			return result;
+			return (double*)memmove(_Dest - diff / 8L, _First, num);
 		}
 
-		public static unsafe sbyte* StdCopyChar(sbyte* _First, sbyte* _Last, sbyte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe sbyte* StdCopyChar(sbyte* _First, sbyte* _Last, sbyte* _Dest, std._Scalar_ptr_iterator_tag tag)
 		{
-			memmove((void*)_Dest, (void*)_First, (uint)(_Last - _First));
-			sbyte* ptr2 = _Dest + (int)(_Last - _First);
-			return ptr2;
+			memmove(_Dest, _First, (uint)(_Last - _First));
+			return _Dest + (_Last - _First);
 		}
 
-		public static unsafe sbyte* StdCopyBackwardChar(sbyte* _First, sbyte* _Last, sbyte* _Dest, std._Scalar_ptr_iterator_tag __unnamed003)
+		public static unsafe sbyte* StdCopyBackwardChar(sbyte* _First, sbyte* _Last, sbyte* _Dest, std._Scalar_ptr_iterator_tag tag)
 		{
-			sbyte* result = (sbyte*)memmove((void*)(_Dest - (int)(_Last - _First)), (void*)_First, (uint)(_Last - _First));
-			return result;
+			return (sbyte*)memmove(_Dest - (_Last - _First), _First, (uint)(_Last - _First));
 		}
 
 		/// <summary>
 		/// Fills _Count bytes with *_Val. The guard is needed because the do-while runs at least
 		/// once, and a count of zero would otherwise write one element and then wrap the counter.
 		/// </summary>
-		public static unsafe void StdUninitFillUC(byte* _First, uint _Count, byte* _Val, std.AllocatorUC* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe void StdUninitFillUC(byte* _First, uint _Count, byte* _Val, std.AllocatorUC* al, std._Scalar_ptr_iterator_tag tag)
 		{
 			byte* ptr = _First;
 			if (_Count > 0)
@@ -128,7 +122,7 @@ namespace pdftron
 		/// Same fill for doubles. _Val is read on every pass, so it must not point inside the range
 		/// being filled.
 		/// </summary>
-		public static unsafe void StdUninitFillDouble(double* _First, uint _Count, double* _Val, std.AllocatorDouble* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe void StdUninitFillDouble(double* _First, uint _Count, double* _Val, std.AllocatorDouble* al, std._Scalar_ptr_iterator_tag tag)
 		{
 			double* ptr = _First;
 			if (0 < _Count)
@@ -144,7 +138,7 @@ namespace pdftron
 			}
 		}
 
-		public static unsafe void StdUninitFillChar(sbyte* _First, uint _Count, sbyte* _Val, std.AllocatorChar* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe void StdUninitFillChar(sbyte* _First, uint _Count, sbyte* _Val, std.AllocatorChar* al, std._Scalar_ptr_iterator_tag tag)
 		{
 			sbyte* ptr = _First;
 			if (_Count > 0)
@@ -164,29 +158,26 @@ namespace pdftron
 		/// Uninitialized-copy variant taking an allocator; the copy is a plain memmove and returns
 		/// the end of the destination.
 		/// </summary>
-		public static unsafe byte* StdUninitCopyUC(byte* _First, byte* _Last, byte* _Dest, std.AllocatorUC* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe byte* StdUninitCopyUC(byte* _First, byte* _Last, byte* _Dest, std.AllocatorUC* al, std._Scalar_ptr_iterator_tag tag)
 		{
 			uint num = (uint)(_Last - _First);
-			memmove((void*)_Dest, (void*)_First, num);
-			byte* ptr = _Dest + num;
-			return ptr;
+			memmove(_Dest, _First, num);
+			return _Dest + num;
 		}
 
-		public static unsafe double* StdUninitCopyDouble(double* _First, double* _Last, double* _Dest, std.AllocatorDouble* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe double* StdUninitCopyDouble(double* _First, double* _Last, double* _Dest, std.AllocatorDouble* al, std._Scalar_ptr_iterator_tag tag)
 		{
 			long diff = (_Last - _First) * 8L;
 			uint num = (uint)diff;
-			memmove((void*)_Dest, (void*)_First, num);
-			double* ptr2 = (double*)((byte*)_Dest + num);
-			return ptr2;
+			memmove(_Dest, _First, num);
+			return (double*)((byte*)_Dest + num);
 		}
 
-		public static unsafe sbyte* StdUninitCopyChar(sbyte* _First, sbyte* _Last, sbyte* _Dest, std.AllocatorChar* __unnamed003, std._Scalar_ptr_iterator_tag __unnamed004)
+		public static unsafe sbyte* StdUninitCopyChar(sbyte* _First, sbyte* _Last, sbyte* _Dest, std.AllocatorChar* al, std._Scalar_ptr_iterator_tag tag)
 		{
 			uint num = (uint)(_Last - _First);
-			memmove((void*)_Dest, (void*)_First, num);
-			sbyte* ptr = _Dest + num;
-			return ptr;
+			memmove(_Dest, _First, num);
+			return _Dest + num;
 		}
 
 		/// <summary>
@@ -207,14 +198,13 @@ namespace pdftron
 		/// <summary>
 		/// Placement-delete counterpart; it frees nothing because placement new allocated nothing.
 		/// </summary>
-		public static unsafe void delete(void* p0, void* __unnamed001)
+		public static unsafe void delete(void* p, void* place)
 		{
 		}
 
-		public static unsafe PDFTRON.SDF.Doc* GetSDFDoc(PDFTRON.PDF.PDFDoc* p0)
+		public static unsafe PDFTRON.SDF.Doc* GetSDFDoc(PDFTRON.PDF.PDFDoc* doc)
 		{
-			PDFTRON.SDF.Doc* result = PDFDocGetSDFDoc(p0);
-			return result;
+			return PDFDocGetSDFDoc(doc);
 		}
 
 		/// <summary>
@@ -303,11 +293,11 @@ namespace pdftron
 		/// <summary>
 		/// Stream encrypt and decrypt hooks are no-ops, so the buffer passes through unchanged.
 		/// </summary>
-		public static unsafe void SecHdlrEncryptStream(pdftron.SDF.SecurityHandler.SecHdlrBridge* __unnamed000, std.StringBuffer* in_out_str_buf, uint obj_num, ushort gen_num)
+		public static unsafe void SecHdlrEncryptStream(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, std.StringBuffer* in_out_str_buf, uint obj_num, ushort gen_num)
 		{
 		}
 
-		public static unsafe void SecHdlrDecryptStream(pdftron.SDF.SecurityHandler.SecHdlrBridge* __unnamed000, std.StringBuffer* in_out_str_buf, uint obj_num, ushort gen_num)
+		public static unsafe void SecHdlrDecryptStream(pdftron.SDF.SecurityHandler.SecHdlrBridge* hdlr, std.StringBuffer* in_out_str_buf, uint obj_num, ushort gen_num)
 		{
 		}
 
@@ -473,12 +463,11 @@ namespace pdftron
 		public static unsafe void* NameTreeIteratorScalarDelete(PDFTRON.SDF.NameTreeIterator* __this, uint __flags)
 		{
 			NameTreeIteratorDestructor(__this);
-			bool flag = (__flags & 1U) > 0U;
-			if (flag)
+			if ((__flags & 1U) != 0U)
 			{
-				delete((void*)__this);
+				delete(__this);
 			}
-			return (void*)__this;
+			return __this;
 		}
 
 		public static unsafe void NameTreeIteratorDestructor(PDFTRON.SDF.NameTreeIterator* __this)
@@ -489,12 +478,11 @@ namespace pdftron
 		public static unsafe void* NumberTreeIteratorScalarDelete(PDFTRON.SDF.NumberTreeIterator* __this, uint __flags)
 		{
 			NumberTreeIteratorDestructor(__this);
-			bool flag = (__flags & 1U) > 0U;
-			if (flag)
+			if ((__flags & 1U) != 0U)
 			{
-				delete((void*)__this);
+				delete(__this);
 			}
-			return (void*)__this;
+			return __this;
 		}
 
 		public static unsafe void NumberTreeIteratorDestructor(PDFTRON.SDF.NumberTreeIterator* __this)
@@ -538,8 +526,7 @@ namespace pdftron
 
 		public unsafe static PDFTRON.SDF.NTreeNode* IteratorNameTreeNode(PDFTRON.Common.IteratorNameTree* __this)
 		{
-			PDFTRON.SDF.NTreeNode* result = (PDFTRON.SDF.NTreeNode*)__this;
-			return result;
+			return (PDFTRON.SDF.NTreeNode*)__this;
 		}
 
 		public static unsafe PDFTRON.SDF.NameTreeIterator* IteratorNameTreeNext(PDFTRON.Common.IteratorNameTree* __this)
@@ -549,15 +536,14 @@ namespace pdftron
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool IteratorNameTreeEqual(PDFTRON.Common.IteratorNameTree* _Left, PDFTRON.SDF.NameTreeIterator* p0)
+		public static unsafe bool IteratorNameTreeEqual(PDFTRON.Common.IteratorNameTree* _Left, PDFTRON.SDF.NameTreeIterator* _Right)
 		{
-			return NTreeNodeEqual((PDFTRON.SDF.NTreeNode*)_Left, (PDFTRON.SDF.NTreeNode*)p0);
+			return NTreeNodeEqual((PDFTRON.SDF.NTreeNode*)_Left, (PDFTRON.SDF.NTreeNode*)_Right);
 		}
 
 		public unsafe static PDFTRON.SDF.NTreeNode* IteratorNumberTreeNode(PDFTRON.Common.IteratorNumberTree* __this)
 		{
-			PDFTRON.SDF.NTreeNode* result = (PDFTRON.SDF.NTreeNode*)__this;
-			return result;
+			return (PDFTRON.SDF.NTreeNode*)__this;
 		}
 
 		public static unsafe PDFTRON.SDF.NumberTreeIterator* IteratorNumberTreeNext(PDFTRON.Common.IteratorNumberTree* __this)
@@ -567,9 +553,9 @@ namespace pdftron
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public static unsafe bool IteratorNumberTreeEqual(PDFTRON.Common.IteratorNumberTree* _Left, PDFTRON.SDF.NumberTreeIterator* p0)
+		public static unsafe bool IteratorNumberTreeEqual(PDFTRON.Common.IteratorNumberTree* _Left, PDFTRON.SDF.NumberTreeIterator* _Right)
 		{
-			return NTreeNodeEqual((PDFTRON.SDF.NTreeNode*)_Left, (PDFTRON.SDF.NTreeNode*)p0);
+			return NTreeNodeEqual((PDFTRON.SDF.NTreeNode*)_Left, (PDFTRON.SDF.NTreeNode*)_Right);
 		}
 
 		/// <summary>
@@ -658,7 +644,7 @@ namespace pdftron
 		/// ones; zero leaves it in place. Each step is one node hop, so the cost grows with the
 		/// distance.
 		/// </summary>
-		public static unsafe void DictMapIterAdvanceBidirectional(std.DictMap.iterator* _Where, int _Off, std.bidirectional_iterator_tag __unnamed002)
+		public static unsafe void DictMapIterAdvanceBidirectional(std.DictMap.iterator* _Where, int _Off, std.bidirectional_iterator_tag tag)
 		{
 			if (_Off > 0)
 			{

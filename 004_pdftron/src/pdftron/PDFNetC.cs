@@ -6,7 +6,7 @@ internal static System.Collections.Queue gl_list=new System.Collections.Queue();
 
 public void Export(Page page, string filename, string format) 
 {
-Export(page, filename, format, (pdftron.SDF.Obj)null);
+Export(page, filename, format, null);
 }
 
 public void __dtor() {
@@ -107,11 +107,11 @@ if (!terminated && Module.s_terminated==0) {
 PDFTRON.PDF.PDFView* impl=this.mp_imp;
 if (impl != null) {
 Module.PDFViewDestructor(impl);
-Module.delete((void*)impl);
+Module.delete(impl);
 }
 
 if (Module.s_terminated==0)
-Module.delete((void*)this.mp_draw_timer);
+Module.delete(this.mp_draw_timer);
 }
 
 // The pointers are nulled even when nothing was deleted, so no later call can touch memory that

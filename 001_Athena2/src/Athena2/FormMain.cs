@@ -1066,7 +1066,7 @@ namespace Athena2
 			}
 
 			string str1= "Channel ";
-			str1 +=((int)(iChannel+1) + " ");
+			str1 +=((iChannel+1) + " ");
 			// toggle channel
 
 			try
@@ -2434,12 +2434,12 @@ namespace Athena2
                     cd.iContrast = pb.param.contrast.iIndex;
 
                     cd.bDCF = pb.param.dcf.bEnabled;
-                    cd.iDCFMode = (int)pb.param.dcf.iMode;
+                    cd.iDCFMode = pb.param.dcf.iMode;
 
                     cd.bLightDiffusion = pb.param.lightdiff.bEnabled;
 
                     cd.bNoiseRemoval = pb.param.noise.bEnabled;
-                    cd.iSetting = (int)pb.param.noise.iPreset;
+                    cd.iSetting = pb.param.noise.iPreset;
                     cd.iNRStrengthOffset = pb.param.noise.iChroma;
                     cd.iNRDetailOffset = pb.param.noise.iLuma;
 
@@ -2455,14 +2455,14 @@ namespace Athena2
                     cd.iTCC = pb.param.vibrancy.iIndex;
 
                     cd.bTint = pb.param.tint.bEnabled;
-                    cd.iTintMethod = (int)pb.param.tint.iMethod;
+                    cd.iTintMethod = pb.param.tint.iMethod;
 
                     cd.iCropx = pb.mani.crop.x;
                     cd.iCropy = pb.mani.crop.y;
                     cd.iCropw = pb.mani.crop.w;
                     cd.iCroph = pb.mani.crop.h;
                     cd.iRotate = pb.mani.rotate;
-                    cd.iFlip = (int)pb.mani.flip;
+                    cd.iFlip = pb.mani.flip;
 
                     // produce a task info block
                     ChannelCollection.TaskInfoBlock tib = new ChannelCollection.TaskInfoBlock();

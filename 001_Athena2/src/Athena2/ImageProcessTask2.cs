@@ -395,7 +395,7 @@ namespace Athena2
 						int	count = b.Width*b.Height;
 						if ( count > iMaxSize )
 						{
-							double aspectRatio = (double)b.Width/(double)b.Height;
+							double aspectRatio = (double)b.Width/b.Height;
 							// Keeps the aspect ratio while the pixel count reaches about iMaxSize:
 							// 4000x3000 with iMaxSize 3000000 gives ww = sqrt(3000000*1.333) =
 							// 2000 and hh = 1500.

@@ -41,7 +41,7 @@ namespace PerfectlyClearProcess
 			byte[] pBuffer = CoreProcess.GetCharBuffer(code);
 			fixed (byte* p = pBuffer)
 			{
-				CoreProcess.InitPCLibComprehensive((void*)p);
+				CoreProcess.InitPCLibComprehensive(p);
 			}
 		}
 		public static void ReleaseLibrary()
@@ -203,7 +203,7 @@ namespace PerfectlyClearProcess
             // so red sits at byte offset 2 and blue at offset 0.
             imageTransferStructure.data1 = (void*)((IntPtr)pImageData + 2);// Red
             imageTransferStructure.data2 = (void*)((IntPtr)pImageData + 1);// Green
-            imageTransferStructure.data3 = (void*)pImageData;              // Blue
+            imageTransferStructure.data3 = pImageData;              // Blue
             byte[] model = null;
             // An empty model string goes to the native call as a null pointer rather than as a
             // buffer holding only the terminator.
@@ -248,7 +248,7 @@ namespace PerfectlyClearProcess
 			short ss;
 			fixed (byte * p = arr)
 			{
-				ss = (short)(*(short *)p);
+				ss = *(short *)p;
 			}
 			return ss;
 		}

@@ -241,13 +241,13 @@ namespace PerfectlyClearProcess
 				try
 				{
 					CoreProcess coreProcess = new CoreProcess(m_Bitmap);
-					this.tint_b = (bool )m_ProcessParam.bTint;
-					this.tint_mthd_i = (int)m_ProcessParam.iTintMethod;
-					this.tint_scale_1 = (float)m_ProcessParam.fTintScale;
+					this.tint_b = m_ProcessParam.bTint;
+					this.tint_mthd_i = m_ProcessParam.iTintMethod;
+					this.tint_scale_1 = m_ProcessParam.fTintScale;
 
-					this.iDeltaRed		= (int)m_ProcessParam.iDeltaRed;
-					this.iDeltaGreen	= (int)m_ProcessParam.iDeltaGreen;
-					this.iDeltaBlue		= (int)m_ProcessParam.iDeltaBlue;
+					this.iDeltaRed		= m_ProcessParam.iDeltaRed;
+					this.iDeltaGreen	= m_ProcessParam.iDeltaGreen;
+					this.iDeltaBlue		= m_ProcessParam.iDeltaBlue;
 
 					this.m_bAutoFormat  = m_ProcessParam.bAutoFormat;
 					this.m_iQuality		= m_ProcessParam.iQuality;
@@ -256,35 +256,35 @@ namespace PerfectlyClearProcess
 					this.swrm_i			= m_ProcessParam.iTCC;
 
 					this.ctst_b			= m_ProcessParam.bContrast;
-					this.ctst_mode_i	= (int)m_ProcessParam.iContrastMode;
-					this.ctst_scal_i	= (int)m_ProcessParam.iContrast;
+					this.ctst_mode_i	= m_ProcessParam.iContrastMode;
+					this.ctst_scal_i	= m_ProcessParam.iContrast;
 
-					this.bias_mode_i	= (int)m_ProcessParam.iBiasMode;
-					this.bias_scal_1	= (float)m_ProcessParam.fBiasScale;
+					this.bias_mode_i	= m_ProcessParam.iBiasMode;
+					this.bias_scal_1	= m_ProcessParam.fBiasScale;
 
-					this.virt_flsh_b	= (bool)m_ProcessParam.bVF;
-					this.bASS			= (bool)m_ProcessParam.bASS;
-					this.iTarget		= (int)m_ProcessParam.iTarget;
-					this.iCeiling		= (int)m_ProcessParam.iCeiling;
+					this.virt_flsh_b	= m_ProcessParam.bVF;
+					this.bASS			= m_ProcessParam.bASS;
+					this.iTarget		= m_ProcessParam.iTarget;
+					this.iCeiling		= m_ProcessParam.iCeiling;
 
-					this.blck_enhn_i	= (int)m_ProcessParam.iBlackEnhancement;
-					this.bSharpen		= (bool)m_ProcessParam.bSharpen;
+					this.blck_enhn_i	= m_ProcessParam.iBlackEnhancement;
+					this.bSharpen		= m_ProcessParam.bSharpen;
 					// Sharpen scale is given in tenths. Example: 10 gives 1.0f.
 					this.imag_rato_1	= m_ProcessParam.iSharpenScale * 0.1f;
-					this.bLightDiffusion = (bool)m_ProcessParam.bLightDiffusion;
+					this.bLightDiffusion = m_ProcessParam.bLightDiffusion;
 					
-					this.bDCF			= (bool)m_ProcessParam.bDCF;
-					this.iDCFMode		= (int)m_ProcessParam.iDCFMode;
-					this.bSkinTone		= (bool)m_ProcessParam.bSkinTone;
-					this.iSkinToneScale	= (int)m_ProcessParam.iSkinToneScale;
-					this.bRedEyeCorrection	= (bool)m_ProcessParam.bRedEyeCorrection;
+					this.bDCF			= m_ProcessParam.bDCF;
+					this.iDCFMode		= m_ProcessParam.iDCFMode;
+					this.bSkinTone		= m_ProcessParam.bSkinTone;
+					this.iSkinToneScale	= m_ProcessParam.iSkinToneScale;
+					this.bRedEyeCorrection	= m_ProcessParam.bRedEyeCorrection;
 
-					this.iPDFOption		= (int)m_ProcessParam.iPDFOption;
+					this.iPDFOption		= m_ProcessParam.iPDFOption;
 
-					this.bNoiseRemoval	= (bool)m_ProcessParam.bNoiseRemoval;
-					this.iPresetNumber	= (int)m_ProcessParam.iPresetNumber;
-					this.iNRStrengthOffset = (int)m_ProcessParam.iNRStrengthOffset;
-					this.iNRDetailOffset = (int)m_ProcessParam.iNRDetailOffset;
+					this.bNoiseRemoval	= m_ProcessParam.bNoiseRemoval;
+					this.iPresetNumber	= m_ProcessParam.iPresetNumber;
+					this.iNRStrengthOffset = m_ProcessParam.iNRStrengthOffset;
+					this.iNRDetailOffset = m_ProcessParam.iNRDetailOffset;
 
 					Int32 * pstrength;
 					// The strength goes to the core as an unmanaged Int32 that it can overwrite
@@ -307,7 +307,7 @@ namespace PerfectlyClearProcess
 					// result the image is saved with its pixels as the core left them.
 					if (iresult == 0)
 					{
-						Trace.WriteLine("PC recommends "+((Int32 *)pstrength)[0]);
+						Trace.WriteLine("PC recommends "+pstrength[0]);
 
 						Trace.WriteLine("Check pt 3");
 						// Rotation runs before cropping, so the crop rectangle is in the
@@ -343,7 +343,7 @@ namespace PerfectlyClearProcess
 									dH = dW / iR;// width to height ratio of original image
 
 									Size rect = new Size((int)dW, (int)dH); 
-									Bitmap bmResized = new Bitmap((Image)m_Bitmap, rect);
+									Bitmap bmResized = new Bitmap(m_Bitmap, rect);
 									Trace.WriteLine(" Postproc resize "+ rect.ToString());
 									// The pre-resize bitmap is disposed here. Only the resized
 									// copy survives in m_Bitmap.
@@ -398,7 +398,7 @@ namespace PerfectlyClearProcess
 						{
 							// Converting to JPEG works on a copy, so SaveAsJPEG's changes to the
 							// property items do not touch m_Bitmap.
-							Bitmap bm = new Bitmap((Image)m_Bitmap);
+							Bitmap bm = new Bitmap(m_Bitmap);
 							// replace extension with the default
 							String newJPGPath = Path.GetDirectoryName(newPath)+Path.DirectorySeparatorChar+Path.GetFileNameWithoutExtension(newPath)+".jpg";
 							Trace.WriteLine("Change extension "+newJPGPath);
@@ -414,7 +414,7 @@ namespace PerfectlyClearProcess
 						}
 						else
 						{
-							Bitmap bm = new Bitmap((Image)m_Bitmap);
+							Bitmap bm = new Bitmap(m_Bitmap);
 							// replace extension with the default
 							String newJPGPath = Path.GetDirectoryName(newPath)+Path.DirectorySeparatorChar+Path.GetFileNameWithoutExtension(newPath)+".jpg";
 							Trace.WriteLine("Change extension "+newJPGPath);
@@ -430,7 +430,7 @@ namespace PerfectlyClearProcess
 						}
 						else
 						{
-							Bitmap bm = new Bitmap((Image)m_Bitmap);
+							Bitmap bm = new Bitmap(m_Bitmap);
 							// replace extension with the default
 							String newJPGPath = Path.GetDirectoryName(newPath)+Path.DirectorySeparatorChar+Path.GetFileNameWithoutExtension(newPath)+".jpg";
 							Trace.WriteLine("Change extension "+newJPGPath);
@@ -688,7 +688,7 @@ namespace PerfectlyClearProcess
 				byte [] buffer = new Byte[65536];
 				MemoryStream s = new MemoryStream(buffer, true);
 
-				Bitmap bmTN = new Bitmap((Image)bm,iWidthTN,iHeightTN);
+				Bitmap bmTN = new Bitmap(bm,iWidthTN,iHeightTN);
 				bmTN.Save(s, m_ImageCodecInfo, tnEncoderParameters);
 				bmTN.Dispose();
 
@@ -759,7 +759,7 @@ namespace PerfectlyClearProcess
 				if (pit.Type == 2 && pit.Id == 0x0132) // Type is ASCII, and ID is "Datetime"
 				{
 					System.Text.ASCIIEncoding enc = new System.Text.ASCIIEncoding();
-					Graphics  g = Graphics.FromImage((Image)bm);
+					Graphics  g = Graphics.FromImage(bm);
 					System.Drawing.Font f = new System.Drawing.Font("Arial", 12);
 					Brush wb = new SolidBrush(System.Drawing.Color.White);
 					Brush tb = new SolidBrush(System.Drawing.Color.Transparent);
@@ -774,7 +774,7 @@ namespace PerfectlyClearProcess
 
 					g.FillRectangle(tb, x, y, (int)sz.Width, (int)sz.Height);// clear 
 					g.DrawString(ss, f, wb, x, y);
-					g.DrawImage((Image)bm, new System.Drawing.Point(x,y));
+					g.DrawImage(bm, new System.Drawing.Point(x,y));
 					System.Windows.Forms.MessageBox.Show(pit.Id.ToString("x") + ":" + ss);
 					g.Dispose();
 					wb.Dispose();
@@ -864,8 +864,8 @@ namespace PerfectlyClearProcess
 			srcChannel.width = bitmapDataSrc.Width;
 			// GDI+ 24bpp memory is stored as B,G,R, so data1 points at red (+2), data2 at green
 			// (+1) and data3 at blue (+0).
-			srcChannel.data1 = (int) ((int)pRow + 2);
-			srcChannel.data2 = (int) ((int) pRow + 1);
+			srcChannel.data1 = (int)pRow + 2;
+			srcChannel.data2 = (int)pRow + 1;
 			srcChannel.data3 = (int)pRow;
 
 			ptr = bitmapDataDst.Scan0;
@@ -881,8 +881,8 @@ namespace PerfectlyClearProcess
 			dstChannel.rowBytes = bitmapDataDst.Stride;
 			dstChannel.height = bitmapDataDst.Height;
 			dstChannel.width = bitmapDataDst.Width;
-			dstChannel.data1 = (int) ((int)pRow + 2);
-			dstChannel.data2 = (int) ((int) pRow + 1);
+			dstChannel.data1 = (int)pRow + 2;
+			dstChannel.data2 = (int)pRow + 1;
 			dstChannel.data3 = (int)pRow;
 			for (y=0; y<srcChannel.height; y++)
 			{
@@ -932,7 +932,7 @@ namespace PerfectlyClearProcess
 			{
 				for(x=0;x<bitmapDataSrc.Width;x++)
 				{
-					*((Byte*)(pRow24 + x*3)) = pRow[x];
+					pRow24[x*3] = pRow[x];
 					pRow24[x*3+1] = pRow[x];
 					pRow24[x*3+2] = pRow[x];
 
@@ -1059,7 +1059,7 @@ namespace PerfectlyClearProcess
 										// copy back later swaps them again.
 										pRow24[x*3+2] = buf[iHead+x*3];
 										pRow24[x*3+1] = buf[iHead+x*3+1];
-										*((Byte*)(pRow24 + x*3)) = buf[iHead+x*3+2];
+										pRow24[x*3] = buf[iHead+x*3+2];
 									}
 									pRow24 += bitmapDataChannel.Stride;
 								}
@@ -1070,13 +1070,13 @@ namespace PerfectlyClearProcess
 								try
 								{
 									coreProcess = new CoreProcess(bmChannel);
-									this.tint_b = (bool )m_ProcessParam.bTint;
-									this.tint_mthd_i = (int)m_ProcessParam.iTintMethod;
-									this.tint_scale_1 = (float)m_ProcessParam.fTintScale;
+									this.tint_b = m_ProcessParam.bTint;
+									this.tint_mthd_i = m_ProcessParam.iTintMethod;
+									this.tint_scale_1 = m_ProcessParam.fTintScale;
 
-									this.iDeltaRed		= (int)m_ProcessParam.iDeltaRed;
-									this.iDeltaGreen	= (int)m_ProcessParam.iDeltaGreen;
-									this.iDeltaBlue		= (int)m_ProcessParam.iDeltaBlue;
+									this.iDeltaRed		= m_ProcessParam.iDeltaRed;
+									this.iDeltaGreen	= m_ProcessParam.iDeltaGreen;
+									this.iDeltaBlue		= m_ProcessParam.iDeltaBlue;
 
 									this.m_bAutoFormat  = m_ProcessParam.bAutoFormat;
 									this.m_iQuality		= m_ProcessParam.iQuality;
@@ -1087,31 +1087,31 @@ namespace PerfectlyClearProcess
 									this.blck_enhn_i	= m_ProcessParam.iBlackEnhancement;
 
 									this.ctst_b			= m_ProcessParam.bContrast;
-									this.ctst_mode_i	= (int)m_ProcessParam.iContrastMode;
-									this.ctst_scal_i	= (int)m_ProcessParam.iContrast;
+									this.ctst_mode_i	= m_ProcessParam.iContrastMode;
+									this.ctst_scal_i	= m_ProcessParam.iContrast;
 
-									this.bias_mode_i	= (int)m_ProcessParam.iBiasMode;
-									this.bias_scal_1	= (float)m_ProcessParam.fBiasScale;
+									this.bias_mode_i	= m_ProcessParam.iBiasMode;
+									this.bias_scal_1	= m_ProcessParam.fBiasScale;
 
-									this.virt_flsh_b	= (bool)m_ProcessParam.bVF;
-									this.bASS			= (bool)m_ProcessParam.bASS;
-									this.iTarget		= (int)m_ProcessParam.iTarget;
-									this.iCeiling		= (int)m_ProcessParam.iCeiling;
+									this.virt_flsh_b	= m_ProcessParam.bVF;
+									this.bASS			= m_ProcessParam.bASS;
+									this.iTarget		= m_ProcessParam.iTarget;
+									this.iCeiling		= m_ProcessParam.iCeiling;
 									
-									this.bSharpen		= (bool)m_ProcessParam.bSharpen;
+									this.bSharpen		= m_ProcessParam.bSharpen;
 									this.imag_rato_1	= m_ProcessParam.iSharpenScale * 0.1f;
-									this.bLightDiffusion = (bool)m_ProcessParam.bLightDiffusion;
+									this.bLightDiffusion = m_ProcessParam.bLightDiffusion;
 
-									this.bDCF			= (bool)m_ProcessParam.bDCF;
-									this.iDCFMode		= (int)m_ProcessParam.iDCFMode;
-									this.bSkinTone		= (bool)m_ProcessParam.bSkinTone;
-									this.iSkinToneScale	= (int)m_ProcessParam.iSkinToneScale;
-									this.bRedEyeCorrection	= (bool)m_ProcessParam.bRedEyeCorrection;
+									this.bDCF			= m_ProcessParam.bDCF;
+									this.iDCFMode		= m_ProcessParam.iDCFMode;
+									this.bSkinTone		= m_ProcessParam.bSkinTone;
+									this.iSkinToneScale	= m_ProcessParam.iSkinToneScale;
+									this.bRedEyeCorrection	= m_ProcessParam.bRedEyeCorrection;
 
-									this.bNoiseRemoval	= (bool)m_ProcessParam.bNoiseRemoval;
-									this.iPresetNumber	= (int)m_ProcessParam.iPresetNumber;
-									this.iNRStrengthOffset = (int)m_ProcessParam.iNRStrengthOffset;
-									this.iNRDetailOffset = (int)m_ProcessParam.iNRDetailOffset;
+									this.bNoiseRemoval	= m_ProcessParam.bNoiseRemoval;
+									this.iPresetNumber	= m_ProcessParam.iPresetNumber;
+									this.iNRStrengthOffset = m_ProcessParam.iNRStrengthOffset;
+									this.iNRDetailOffset = m_ProcessParam.iNRDetailOffset;
 
 									Int32 * pstrength;
 									pstrength = (Int32 *)LornetraMemory.Memory.Alloc(LornetraMemory.Memory.ElemType.Int, 1);
@@ -1150,7 +1150,7 @@ namespace PerfectlyClearProcess
 									{
 										buf[iHead+x*3] = pRow24[x*3+2];
 										buf[iHead+x*3+1] = pRow24[x*3+1];
-										buf[iHead+x*3+2] = *((Byte*)(pRow24 + x*3));
+										buf[iHead+x*3+2] = pRow24[x*3];
 									}
 									pRow24 += bitmapDataChannel.Stride;
 								}
@@ -1444,7 +1444,7 @@ namespace PerfectlyClearProcess
 							{
 								pRow24[x*3+2] = buf2[iHead+x*3];
 								pRow24[x*3+1] = buf2[iHead+x*3+1];
-								*((Byte*)(pRow24 + x*3)) = buf2[iHead+x*3+2];
+								pRow24[x*3] = buf2[iHead+x*3+2];
 							}
 							// Saturation is sampled from the first row only, and this feeds PDF
 							// options 2 and 3.
@@ -1496,13 +1496,13 @@ namespace PerfectlyClearProcess
 							try
 							{
 								coreProcess = new CoreProcess(bm);
-								this.tint_b = (bool )m_ProcessParam.bTint;
-								this.tint_mthd_i = (int)m_ProcessParam.iTintMethod;
-								this.tint_scale_1 = (float)m_ProcessParam.fTintScale;
+								this.tint_b = m_ProcessParam.bTint;
+								this.tint_mthd_i = m_ProcessParam.iTintMethod;
+								this.tint_scale_1 = m_ProcessParam.fTintScale;
 
-								this.iDeltaRed	= (int)m_ProcessParam.iDeltaRed;
-								this.iDeltaGreen = (int)m_ProcessParam.iDeltaGreen;
-								this.iDeltaBlue	= (int)m_ProcessParam.iDeltaBlue;
+								this.iDeltaRed	= m_ProcessParam.iDeltaRed;
+								this.iDeltaGreen = m_ProcessParam.iDeltaGreen;
+								this.iDeltaBlue	= m_ProcessParam.iDeltaBlue;
 
 								this.m_bAutoFormat  = m_ProcessParam.bAutoFormat;
 								this.m_iQuality		= m_ProcessParam.iQuality;
@@ -1513,31 +1513,31 @@ namespace PerfectlyClearProcess
 								this.blck_enhn_i	= m_ProcessParam.iBlackEnhancement;
 
 								this.ctst_b			= m_ProcessParam.bContrast;
-								this.ctst_mode_i	= (int)m_ProcessParam.iContrastMode;
-								this.ctst_scal_i	= (int)m_ProcessParam.iContrast;
+								this.ctst_mode_i	= m_ProcessParam.iContrastMode;
+								this.ctst_scal_i	= m_ProcessParam.iContrast;
 
-								this.bias_mode_i	= (int)m_ProcessParam.iBiasMode;
-								this.bias_scal_1	= (float)m_ProcessParam.fBiasScale;
+								this.bias_mode_i	= m_ProcessParam.iBiasMode;
+								this.bias_scal_1	= m_ProcessParam.fBiasScale;
 
-								this.virt_flsh_b	= (bool)m_ProcessParam.bVF;
-								this.bASS			= (bool)m_ProcessParam.bASS;
-								this.iTarget		= (int)m_ProcessParam.iTarget;
-								this.iCeiling		= (int)m_ProcessParam.iCeiling;
+								this.virt_flsh_b	= m_ProcessParam.bVF;
+								this.bASS			= m_ProcessParam.bASS;
+								this.iTarget		= m_ProcessParam.iTarget;
+								this.iCeiling		= m_ProcessParam.iCeiling;
 									
-								this.bSharpen		= (bool)m_ProcessParam.bSharpen;
+								this.bSharpen		= m_ProcessParam.bSharpen;
 								this.imag_rato_1	= m_ProcessParam.iSharpenScale * 0.1f;
-								this.bLightDiffusion = (bool)m_ProcessParam.bLightDiffusion;
+								this.bLightDiffusion = m_ProcessParam.bLightDiffusion;
 
-								this.bDCF			= (bool)m_ProcessParam.bDCF;
-								this.iDCFMode		= (int)m_ProcessParam.iDCFMode;
-								this.bSkinTone		= (bool)m_ProcessParam.bSkinTone;
-								this.iSkinToneScale	= (int)m_ProcessParam.iSkinToneScale;
-								this.bRedEyeCorrection	= (bool)m_ProcessParam.bRedEyeCorrection;
+								this.bDCF			= m_ProcessParam.bDCF;
+								this.iDCFMode		= m_ProcessParam.iDCFMode;
+								this.bSkinTone		= m_ProcessParam.bSkinTone;
+								this.iSkinToneScale	= m_ProcessParam.iSkinToneScale;
+								this.bRedEyeCorrection	= m_ProcessParam.bRedEyeCorrection;
 
-								this.bNoiseRemoval	= (bool)m_ProcessParam.bNoiseRemoval;
-								this.iPresetNumber	= (int)m_ProcessParam.iPresetNumber;
-								this.iNRStrengthOffset = (int)m_ProcessParam.iNRStrengthOffset;
-								this.iNRDetailOffset = (int)m_ProcessParam.iNRDetailOffset;
+								this.bNoiseRemoval	= m_ProcessParam.bNoiseRemoval;
+								this.iPresetNumber	= m_ProcessParam.iPresetNumber;
+								this.iNRStrengthOffset = m_ProcessParam.iNRStrengthOffset;
+								this.iNRDetailOffset = m_ProcessParam.iNRDetailOffset;
 
 								Int32 * pstrength;
 								pstrength = (Int32 *)LornetraMemory.Memory.Alloc(LornetraMemory.Memory.ElemType.Int, 1);
@@ -1574,7 +1574,7 @@ namespace PerfectlyClearProcess
 								{
 									buf2[iHead+x*3] = pRow24[x*3+2];
 									buf2[iHead+x*3+1] = pRow24[x*3+1];
-									buf2[iHead+x*3+2] = *((Byte*)(pRow24 + x*3));
+									buf2[iHead+x*3+2] = pRow24[x*3];
 								}
 								pRow24 += bitmapData.Stride;
 							}

@@ -82,7 +82,7 @@ namespace TemplateSystem
 				{
 					Trace.WriteLine(e.Message);
 				}
-				Key = (RegistryKey)Registry.CurrentUser.CreateSubKey(m_MainRegPath);
+				Key = Registry.CurrentUser.CreateSubKey(m_MainRegPath);
 				Trace.WriteLine(Key.Name);
 
 				Key.SetValue("ntemp", m_Templates.Count);
@@ -152,7 +152,7 @@ namespace TemplateSystem
 			}
 			else
 			{
-				Key = (RegistryKey)Registry.CurrentUser.OpenSubKey(m_MainRegPath);
+				Key = Registry.CurrentUser.OpenSubKey(m_MainRegPath);
 				// If there is no Templates key, only this single preset is loaded, whatever
 				// m_bFirstRun says. The built-in set is added only when the key already exists.
 				if(Key == null)

@@ -211,14 +211,14 @@ namespace PerfectlyClearProcess
 		/// saved; the source then stays where it is. Failures in enhancing, saving or moving are
 		/// traced and appended to LogString.
 		/// </summary>
-		public unsafe bool ProcessObject(ATIOBJECT _obj, String filename, String InDir, String OutDir, String TempDir, bool bDelAfterUse, bool bConttrolFileChannel, bool bWaterMark, ProcessParam pparam, ManipulationParam mparam)
+		public unsafe bool ProcessObject(ATIOBJECT _obj, String filename, String InDir, String OutDir, String TempDir, bool bDelAfterUse, bool bControlFileChannel, bool bWaterMark, ProcessParam pparam, ManipulationParam mparam)
 		{
 			m_Filename = filename;		// Need to get this back in there
 			m_InDir = InDir;
 			m_TempDir = TempDir;
 			m_OutDir = OutDir;
 			m_bDelAfterUse = bDelAfterUse;
-			m_bControlFileChannel = bConttrolFileChannel;
+			m_bControlFileChannel = bControlFileChannel;
 			m_bWM = bWaterMark;
 			m_ProcessParam = pparam;
 			m_ManiParam = mparam;

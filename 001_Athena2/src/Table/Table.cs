@@ -907,8 +907,6 @@ namespace Table
                     break;
             }
 
-            bool strNltn = true;
-
             // Corner Panel
             if (m_bShowColumnHeaders && m_bShowRowHeaders)
             {
@@ -1065,8 +1063,7 @@ namespace Table
             m_TotalHeight = ybody;
             m_TotalHeight += m_RowHeight * m_Rows;
 
-            // The result is always true.
-            return strNltn;
+            return true;
         }
 
         /// <summary>

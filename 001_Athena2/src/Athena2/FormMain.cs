@@ -1827,16 +1827,16 @@ namespace Athena2
 		{
 			m_Table = new Table.Table(
 					this,								//Form
-					20,									//NumRows
-					100,								//NumCols
+					20,									//X
+					100,								//Y
 					Table.Table.COLCALCMODE.CC_AUTO,	//ColCalcMode
 					w,									//AreaWidth
 					Table.Table.ROWCALCMODE.RC_AUTO,	//RowCalcMode
 					h,									//AreaHeight
 					(int)COLID.COL_PICTURE+1,			//ColCount
 					m_ChannelCol.m_Channels.Count,		//RowCount
-					true,								//bGridVisible
-					true,								//bSelectable
+					true,								//bShowRowHeaders
+					true,								//bShowColHeaders
 					m_RowHeight,							//DefaultHeight
 					40,									//DefaultHeaderHeight
 					50									//DefaultHeaderWidth
@@ -1854,12 +1854,12 @@ namespace Athena2
 			m_Table.m_ColHeaderFont= new Font ("Microsoft Sans Serif", 10, FontStyle.Bold, GraphicsUnit.Point, 0);
 			m_Table.m_CellFont = new Font("Microsoft Sans Serif",9.75F,FontStyle.Bold, GraphicsUnit.Point, ((System.Byte)(0)));
 			m_Table.m_RowHeaderFont=new Font ("Microsoft Sans Serif", 9.75F, FontStyle.Bold, GraphicsUnit.Point, 0);
-			m_Table.m_ColumnHeaders[0]="Channel";
-			m_Table.m_ColumnHeaders[1]="Status";
-			m_Table.m_ColumnHeaders[2]="Pending";
-			m_Table.m_ColumnHeaders[3]="Processed";
-			m_Table.m_ColumnHeaders[4]="Skipped";
-			m_Table.m_ColumnHeaders[5]="Picture";
+			m_Table.m_ColumnHeaders[(int)COLID.COL_NAME]="Channel";
+			m_Table.m_ColumnHeaders[(int)COLID.COL_STATUS]="Status";
+			m_Table.m_ColumnHeaders[(int)COLID.COL_PENDING]="Pending";
+			m_Table.m_ColumnHeaders[(int)COLID.COL_PROCESSED]="Processed";
+			m_Table.m_ColumnHeaders[(int)COLID.COL_SKIPPED]="Skipped";
+			m_Table.m_ColumnHeaders[(int)COLID.COL_PICTURE]="Picture";
 
 			
 			m_Table.SetCallbackCellData(new Table.Table.CallbackCellData(GetData));
@@ -1876,16 +1876,16 @@ namespace Athena2
 		{
             m_SummaryTable = new Table.Table(
                     this,								//Form
-                    20,									//NumRows
-                    100,								//NumCols
+                    20,									//X
+                    100,								//Y
                     Table.Table.COLCALCMODE.CC_AUTO,	//ColCalcMode
                     w,									//AreaWidth
                     Table.Table.ROWCALCMODE.RC_AUTO,	//RowCalcMode
                     h,									//AreaHeight
                     (int)SUMID.SUM_NOISEREMOVAL + 1,			//ColCount
                     m_ChannelCol.m_Channels.Count,		//RowCount
-                    true,								//bGridVisible
-                    true,								//bSelectable
+                    true,								//bShowRowHeaders
+                    true,								//bShowColHeaders
                     36,							//DefaultHeight
                     50,									//DefaultHeaderHeight
                     40									//DefaultHeaderWidth
@@ -1918,17 +1918,17 @@ namespace Athena2
             m_SummaryTable.m_CellFont = new Font("Tahoma", 7, FontStyle.Bold, GraphicsUnit.Point, ((System.Byte)(0)));
             m_SummaryTable.m_RowHeaderFont = new Font("Tahoma", 7, FontStyle.Bold, GraphicsUnit.Point, 0);
             
-            m_SummaryTable.m_ColumnHeaders[0] = "Channel";
-            m_SummaryTable.m_ColumnHeaders[1] = "Tint Correction";
-            m_SummaryTable.m_ColumnHeaders[2] = "Color Vibrancy";
-            m_SummaryTable.m_ColumnHeaders[3] = "Color Fidelity";
-            m_SummaryTable.m_ColumnHeaders[4] = "ASS / Governor";
-            m_SummaryTable.m_ColumnHeaders[5] = "Sharpen";
-            m_SummaryTable.m_ColumnHeaders[6] = "Contrast";
-            m_SummaryTable.m_ColumnHeaders[7] = "Bias";
-            m_SummaryTable.m_ColumnHeaders[8] = "Skin Tone";
-            m_SummaryTable.m_ColumnHeaders[9] = "Red Eye";
-            m_SummaryTable.m_ColumnHeaders[10] = "Noise Removal/ str./ det.";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_NAME] = "Channel";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_TINT] = "Tint Correction";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_TCC] = "Color Vibrancy";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_DCF] = "Color Fidelity";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_ASS] = "ASS / Governor";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_SHARP] = "Sharpen";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_CONTRAST] = "Contrast";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_BIAS] = "Bias";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_SKINTONE] = "Skin Tone";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_REDEYE] = "Red Eye";
+            m_SummaryTable.m_ColumnHeaders[(int)SUMID.SUM_NOISEREMOVAL] = "Noise Removal/ str./ det.";
             
             m_SummaryTable.SetCallbackCellData(new Table.Table.CallbackCellData(GetSummaryData));
             m_SummaryTable.SetCallbackRowHeader(new Table.Table.CallbackRowHeader(GetSummaryRowHeader));
@@ -1997,7 +1997,7 @@ namespace Athena2
 					rk.SetValue("fcount", m_FinalCount);
 					rk.SetValue("acount", m_AdaptiveCount);
 					rk.SetValue("firstrun",0);
-					rk.SetValue("sizemode", ((int)m_eSizeMonitorMode == 0? 0:1));
+					rk.SetValue("sizemode", (m_eSizeMonitorMode == SIZEMONITORMODE.PERCHANNEL? 0:1));
 					rk.SetValue("maxarchive",m_MaxArchiveSize);
 					rk.SetValue("sizemonitor",(m_bSizeMonitorEnabled?1:0));
 					rk.SetValue("log",(m_bLogEnabled?1:0));

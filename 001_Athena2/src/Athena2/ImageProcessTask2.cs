@@ -432,7 +432,7 @@ namespace Athena2
 					// The thumbnail runs on success and also after a caught failure, so eType has
 					// to be checked here.
 					if (pobj.eType == PerfectlyClearProcess.ATIOBJECTTYPE.IMAGE)
-						DlgtSetThumbnail.Invoke (iChannel,5,pobj.image);
+						DlgtSetThumbnail.Invoke (iChannel,(int)FormMain.COLID.COL_PICTURE,pobj.image);
 				}
 			}
 			else if (ext.CompareTo (".PDF") == 0)

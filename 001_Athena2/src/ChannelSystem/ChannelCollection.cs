@@ -392,7 +392,7 @@ namespace ChannelSystem
 					{
 						rkThis.SetValue("Name", cd.Name);
 						// Only 0 stays automatic. Any other stored format value is saved as JPEG.
-						rkThis.SetValue("Format", (int)cd.eFormat==0?(int)OUTPUTFORMAT.OUTPUT_AUTO:(int)OUTPUTFORMAT.OUTPUT_JPEG);
+						rkThis.SetValue("Format", cd.eFormat==OUTPUTFORMAT.OUTPUT_AUTO?(int)OUTPUTFORMAT.OUTPUT_AUTO:(int)OUTPUTFORMAT.OUTPUT_JPEG);
 						itemp = (int)cd.eMonitorMode;
 						rkThis.SetValue("Monitor", itemp);
 						rkThis.SetValue("Trigger", cd.tib.TriggerFileName);
@@ -985,7 +985,7 @@ ExportChannels_v1000(w);
 			{
 				ChannelData cd = (ChannelData) m_Channels[i];
 				w.Write(cd.Name);
-				w.Write((int)cd.eFormat==0?(int)OUTPUTFORMAT.OUTPUT_AUTO:(int)OUTPUTFORMAT.OUTPUT_JPEG);
+				w.Write(cd.eFormat==OUTPUTFORMAT.OUTPUT_AUTO?(int)OUTPUTFORMAT.OUTPUT_AUTO:(int)OUTPUTFORMAT.OUTPUT_JPEG);
 				int itemp = (int)cd.eMonitorMode;
 				w.Write(itemp);
 				// BinaryWriter.Write(string) throws on null, so every string field must be set

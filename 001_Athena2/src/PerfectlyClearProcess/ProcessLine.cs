@@ -695,7 +695,7 @@ namespace PerfectlyClearProcess
 
 				// The length is found by scanning for the end marker, because the stream wraps the
 				// whole array and its length alone does not give the encoded size.
-				iSize = GetThumbnailSize(buffer,65536);
+				iSize = GetThumbnailSize(buffer,buffer.Length);
 
 				Trace.WriteLine("thumbnail size "+iSize.ToString());
 				if(iSize == 0) 
